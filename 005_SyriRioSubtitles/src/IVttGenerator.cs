@@ -1,0 +1,9 @@
+namespace SyriRio.Subtitles
+{
+    using System.IO;
+
+    public interface IVttGenerator
+    {
+        string GenerateVttStringFrom(Stream source);
+    }
+}

@@ -1,0 +1,12 @@
+using SyriRio.Sync.Core;
+
+namespace SyriRio.SyncPlayback
+{
+    public interface ISyncDataExtractor
+    {
+        /// <summary>
+        /// Throws FileNotFoundException when the file is missing.
+        /// </summary>
+        SyncData GetSyncData(string tsVideoFileName);
+    }
+}

@@ -1,0 +1,12 @@
+namespace SyriRio.UI.Playback
+{
+  using ReactiveUI;
+
+  /// <summary>
+  /// Header state that the playback view reads.
+  /// </summary>
+  public interface IPlaybackHeader
+  {
+    bool IsPlaylistVisible { get; }
+  }
+}

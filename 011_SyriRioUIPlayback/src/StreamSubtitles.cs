@@ -1,0 +1,11 @@
+namespace SyriRio.UI.Playback
+{
+  public enum StreamSubtitles
+  {
+    /// <summary>
+    /// Whether subtitles are displayed.
+    /// </summary>
+    Hidden,
+    Shown
+  }
+}
