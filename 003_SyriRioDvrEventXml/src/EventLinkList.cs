@@ -15,6 +15,9 @@ namespace SyriRio.Dvr.Event.Xml
             Items = new List<EventLink>();
         }
 
+        /// <summary>
+        /// Items appear as repeated "link" elements with no wrapping element.
+        /// </summary>
         [XmlElement("link")]
         public List<EventLink> Items { get; set; }
     }

@@ -3,26 +3,6 @@ namespace SyriRio.Dvr.Event.Xml
     using System.Xml.Serialization;
     using System.Collections.Generic;
     
-    public class EventLinkList {
-        
-        /// <summary>
-        /// Starts empty so a document without links yields an empty list.
-        /// </summary>
-        public EventLinkList() {
-            this.Items = new List<EventLink>();
-        }
-
-        /// <summary>
-        /// Items appear as repeated "link" elements with no wrapping element.
-        /// </summary>
-        [XmlElementAttribute("link")]
-        public List<EventLink> Items
-        {
-            get;
-            set;
-        }
-    }
-
     public class EventTagList {
 
         public EventTagList() {

@@ -2,6 +2,7 @@ namespace SyriRio.Subtitles
 {
     using System;
     using System.Diagnostics;
+    using Elx.Core;
 
     /// <summary>
     /// Mutable state that carries over from one telemetry packet to the next. Fields that a packet

@@ -55,4 +55,11 @@ namespace SyriRio
 
 		void Fatal(Func<string> message, Exception exception);
 	}
+
+	/// <summary>
+	/// Marks a logger class by its own type, e.g. NullLog : ILog&lt;NullLog&gt;.
+	/// </summary>
+	public interface ILog<T>
+	{
+	}
 }

@@ -15,6 +15,8 @@ namespace SyriRio.Elx
         public static readonly DvrDeviceType V300 = new DvrDeviceType(4, "V300");
         public static readonly DvrDeviceType M500 = new DvrDeviceType(10, "M500");
         public static readonly DvrDeviceType V700 = new DvrDeviceType(12, "V700");
+        public static readonly DvrDeviceType M200 = new DvrDeviceType(16, "M200");
+        public static readonly DvrDeviceType Mjay = new DvrDeviceType(17, "VX650");
 
 		/// <summary>
 		/// Private constructor keeps the set of models fixed to these static fields.

@@ -64,5 +64,14 @@ namespace SyriRio.Elx
 
         public static IEnumerable<T> ToEnumerable<T>(this T instance) =>
             new[] { instance }.AsEnumerable();
+
+        public static bool IsEmpty<T>(this IEnumerable<T> list) =>
+            !list.Any();
+
+        /// <summary>
+        /// Keeps the first item for each key, in the source order.
+        /// </summary>
+        public static IEnumerable<T> Distinct<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector) =>
+            source.DistinctBy(keySelector);
     }
 }

@@ -33,6 +33,7 @@ namespace SyriRio.Elx
 	{
 		Stereo,
 		SplitChannels,
+		Mono,
 		None
 	};
 }

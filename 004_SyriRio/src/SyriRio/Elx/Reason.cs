@@ -17,4 +17,24 @@ namespace SyriRio.Elx
 			return new Reason<Unit>(value, Unit.Default);
 		}
 	}
+
+	/// <summary>
+	/// A message (Value) with data of type T; Empty has an empty message and default data.
+	/// </summary>
+	public class Reason<T> : IReason
+	{
+		public static readonly Reason<T> Empty = new Reason<T>(string.Empty, default(T));
+
+		public Reason(string value, T data)
+		{
+			Value = value;
+			Data = data;
+		}
+
+		public string Value { get; }
+
+		public T Data { get; }
+
+		public override string ToString() => Value;
+	}
 }

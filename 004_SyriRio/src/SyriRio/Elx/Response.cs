@@ -85,4 +85,38 @@ namespace SyriRio.Elx
 			return new Response<TData>(reasons.ToArray());
 		}
 	}
+
+	/// <summary>
+	/// Either a success holding data or a failure holding the reasons.
+	/// </summary>
+	public class Response<T>
+	{
+		private readonly T _data;
+		private readonly Reason<Unit>[] _reasons = new Reason<Unit>[0];
+
+		public Response(T data)
+		{
+			_data = data;
+			Succeeded = true;
+		}
+
+		public Response(IEnumerable<Reason<Unit>> reasons)
+		{
+			_reasons = reasons.ToArray();
+		}
+
+		public bool Succeeded { get; }
+
+		public bool Failed => !Succeeded;
+
+		/// <summary>
+		/// The data of a success; defaultValue for a failure.
+		/// </summary>
+		public T ValueOrDefault(T defaultValue) => Succeeded ? _data : defaultValue;
+
+		/// <summary>
+		/// The reasons of a failure; none for a success.
+		/// </summary>
+		public IEnumerable<Reason<Unit>> ReasonsOrEmpty() => _reasons;
+	}
 }
