@@ -8,10 +8,6 @@ using SyriRio.UI.Reactive;
 
 namespace SyriRio.UI.Playback
 {
-    public interface IHasDisplayName
-    {
-        string DisplayName { get; }
-    }
     public class TimelineViewModel : ReactiveObject
     {
         public TimelineViewModel(TimelineService timelineService, PlaybackTimerService timerService)

@@ -1,0 +1,7 @@
+namespace SyriRio.UI
+{
+    public interface IHasDisplayName
+    {
+        string DisplayName { get; }
+    }
+}
