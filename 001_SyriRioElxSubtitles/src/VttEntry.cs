@@ -69,7 +69,8 @@ namespace SyriRio.Elx.Subtitles
 			// Byte 30 gives how far the variable-length fields go, counted from offset 30.
 			byte dataLen = buffer[30];
 			byte* pCurr = buffer + 30;
-			byte* pStart = null;
+			// A hidden date is stepped over like the other fields, from its length byte at offset 52.
+			byte* pStart = buffer + prevMorLen[0] + 1 + buffer[prevMorLen[0]];
 			if (DisplayInfo.IsDisplayBitSet(visibility, DisplayInfo.SHOW_TIME))
 			{
 				bool found = false;
@@ -96,8 +97,6 @@ namespace SyriRio.Elx.Subtitles
 				}
 			}
 
-			// If the date was not shown, pStart is null here and the difference is a large
-			// negative number, so the read still goes ahead.
 			if (pStart - pCurr < dataLen)
 			{
 				// Each field is a length byte then that many ASCII bytes; the pointer moves past

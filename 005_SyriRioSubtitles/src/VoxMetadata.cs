@@ -62,7 +62,8 @@ namespace SyriRio.Subtitles
             byte dataLen = *(buffer + 30);
             byte* pStart = buffer + 30;
 
-            byte* p = null;
+            // A hidden date is stepped over like the other fields, from its length byte at offset 52.
+            byte* p = buffer + specificEventTimeOffsets[0] + 1 + buffer[specificEventTimeOffsets[0]];
             if (DisplayInfo.IsDisplayBitSet(visibility, DisplayInfo.SHOW_TIME))
             {
                 bool eventTimeParsed = false;
