@@ -70,7 +70,8 @@ namespace SyriRio.SyncPlayback
                     var seconds = BitConverter.ToInt32(buffer, Constants.EPOCH_SECONDS_OFFSET);
                     seconds = IPAddress.NetworkToHostOrder(seconds);
                     // Only the first valid packet sets start.
-                    if (start == DateTime.MinValue)
+                    bool firstPacket = start == DateTime.MinValue;
+                    if (firstPacket)
                     {
                         start = Constants.BaseTime.AddSeconds(seconds);
                     }
@@ -81,9 +82,8 @@ namespace SyriRio.SyncPlayback
                     var microSeconds = BitConverter.ToInt32(buffer, Constants.MICRO_SECONDS_OFFSET);
                     microSeconds = IPAddress.NetworkToHostOrder(microSeconds);
                     
-                    // since we have the possibility for multiples of these we need to check the base against the advanced seconds to see 
-                    // if we have already added the microseconds or not
-                    if (start == Constants.BaseTime.AddSeconds(seconds))
+                    // since we have the possibility for multiples of these, only the first packet's microseconds are added to start
+                    if (firstPacket)
                     {
                         start = start.AddTicks(microSeconds * 10);
                     }
