@@ -1,6 +1,8 @@
 // Stands in for ReactiveUI 6.x members ReactiveUI 20 and Splat 15 lack: the OneWayBind overload
-// with a fallbackValue before the conversion hint, RxApp.SupportsRangeNotifications and
-// Splat.ModeDetector.InDesignMode(); also maps the XAML namespace http://reactiveui.net here.
+// with a fallbackValue before the conversion hint, RxApp.SupportsRangeNotifications,
+// Splat.ModeDetector.InDesignMode(), and Splat's InitializeSplat/RegisterConstant reachable from
+// the ReactiveUI namespace (the bootstrapper imports no Splat); also maps the XAML namespace
+// http://reactiveui.net here.
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
@@ -30,6 +32,15 @@ namespace ReactiveUI
         {
             return PropertyBindingMixins.OneWayBind(view, viewModel, vmProperty, viewProperty, conversionHint);
         }
+    }
+
+    public static class LegacySplatMixins
+    {
+        public static void InitializeSplat(this IMutableDependencyResolver resolver)
+            => ServiceLocationInitialization.InitializeSplat(resolver);
+
+        public static void RegisterConstant(this IMutableDependencyResolver resolver, object value, Type serviceType, string contract = null)
+            => Splat.DependencyResolverMixins.RegisterConstant(resolver, value, serviceType, contract);
     }
 
     public static class LegacyRxApp

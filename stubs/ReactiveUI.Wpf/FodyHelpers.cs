@@ -55,7 +55,7 @@ namespace ReactiveUI.Fody.Helpers
                 value => source.RaisePropertyChanging(propertyInfo.Name),
                 initialValue,
                 true,
-                scheduler ?? ImmediateScheduler.Instance);
+                scheduler ?? CurrentThreadScheduler.Instance);
             if (holdsHelper)
                 field.SetValue(source, helper);
             if (!deferSubscription)
