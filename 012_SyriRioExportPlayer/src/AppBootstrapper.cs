@@ -47,7 +47,10 @@ namespace SyriRio.ExportPlayer
             // The single-instance check runs after logging and exception handlers exist, so a
             // handoff failure is logged. The args are parsed before it because the parsed path is
             // what gets piped to the running instance.
-            ShutdownIfOtherInstancesAreRunning(exportFolderPath);
+            if (ShutdownIfOtherInstancesAreRunning(exportFolderPath))
+            {
+                return;
+            }
 
             RxApp.SupportsRangeNotifications = false;
 
@@ -193,6 +196,7 @@ namespace SyriRio.ExportPlayer
 
             builder.RegisterType<VttParser>().As<IVttParser>();
             builder.RegisterType<OverlayGenerator>().As<IOverlayGenerator>();
+            builder.RegisterType<Subtitles.VttGenerator>().As<Subtitles.IVttGenerator>();
             
             builder.RegisterType<ShellObjectWrapper>().As<IShellObject>();
         }
@@ -203,6 +207,7 @@ namespace SyriRio.ExportPlayer
             builder.RegisterType<RetrieveRecordedEventHandler>().As<IRequestHandler<RetrieveRecordedEventRequest, RecordedEvent>>();
             builder.RegisterType<RetrieveRecordedEventsHandler>().As<IRequestHandler<RetrieveRecordedEventsRequest, IEnumerable<RecordedEvent>>>();
             builder.RegisterType<CreateMasterTimelineHandler>().As<IRequestHandler<CreateMasterTimeline, PlaybackTimeline>>();
+            builder.RegisterType<GenerateSubtitlesFileHandler>().As<IRequestHandler<GenerateSubtitlesFile, Uri>>();
         }
 
         private void RegisterViewsAndViewModels(ContainerBuilder builder)
@@ -236,7 +241,7 @@ namespace SyriRio.ExportPlayer
             builder.RegisterType<RecordedEventCamerasViewModel>().AsSelf();
             builder.RegisterType<CameraViewModel>().AsSelf();
             builder.RegisterType<EventDetailsModalViewModel>().AsSelf();
-            builder.RegisterType<ReadOnlyEventDetailsViewModel>().AsSelf();
+            builder.RegisterType<Playback.ReadOnlyEventDetailsViewModel>().AsSelf();
             builder.RegisterType<SnapshotViewModel>().AsSelf();
             builder.RegisterType<SubtitlesOverlayViewModel>().AsSelf();
         }       
@@ -309,12 +314,12 @@ namespace SyriRio.ExportPlayer
                 (sender ?? this).Log().Fatal(args.Exception, "Unhandled exception in the application dispatcher.");
         }
 
-        private static void ShutdownIfOtherInstancesAreRunning(string exportFolderPath)
+        private static bool ShutdownIfOtherInstancesAreRunning(string exportFolderPath)
         {
             var existingInstance = GetExistingInstanceHandle();
             if (existingInstance == IntPtr.Zero)
             {
-                return;
+                return false;
             }
 
             //Notify the other instance that we tried to run a second instance 
@@ -335,9 +340,10 @@ namespace SyriRio.ExportPlayer
             }
 
             SetForegroundWindow(existingInstance);
-            // Shutdown only asks WPF to stop, so Run keeps going after this returns. The container
-            // and shell window are still built for the second instance.
+            // Shutdown only asks WPF to stop, so Run returns at once rather than build the
+            // container and shell window for the second instance.
             Application.Current.Shutdown();
+            return true;
         }
 
         private static IntPtr GetExistingInstanceHandle()

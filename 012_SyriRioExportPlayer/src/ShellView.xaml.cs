@@ -229,8 +229,8 @@ namespace SyriRio.ExportPlayer
             };
 
             // The cast selects the Windows Forms CommonDialog.ShowDialog, so the result is
-            // compared with DialogResult rather than a nullable bool.
-            if (((CommonDialog)dlg).ShowDialog() != DialogResult.OK)
+            // compared with the Windows Forms DialogResult rather than a nullable bool.
+            if (((CommonDialog)dlg).ShowDialog() != System.Windows.Forms.DialogResult.OK)
             {
                 this.Log().Info("Cancelled the folder browser.");
                 return null;

@@ -7,7 +7,7 @@ using Splat;
 namespace SyriRio.ExportPlayer.IoC
 {
     // Splat doesn't supply an Autofac implementation
-    public class AutofacDependencyResolver : IMutableDependencyResolver
+    public class AutofacDependencyResolver : IDependencyResolver
     {
         private readonly IContainer _container;
 
@@ -72,6 +72,26 @@ namespace SyriRio.ExportPlayer.IoC
             }
 
             builder.Update(_container);
+        }
+
+        public bool HasRegistration(Type serviceType, string contract = null)
+        {
+            return string.IsNullOrEmpty(contract) ?
+                _container.IsRegistered(serviceType) :
+                _container.IsRegisteredWithName(contract, serviceType);
+        }
+
+        /// <summary>
+        /// An Autofac container cannot drop registrations, so unregistering is not supported.
+        /// </summary>
+        public void UnregisterCurrent(Type serviceType, string contract = null)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void UnregisterAll(Type serviceType, string contract = null)
+        {
+            throw new NotSupportedException();
         }
 
         public IDisposable ServiceRegistrationCallback(Type serviceType, string contract, Action<IDisposable> callback)

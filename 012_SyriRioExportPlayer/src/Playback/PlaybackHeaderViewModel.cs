@@ -21,6 +21,8 @@ namespace SyriRio.ExportPlayer.Playback
     [SuppressMessage("ReSharper", "MemberCanBePrivate.Global")]
     public class PlaybackHeaderViewModel : ReactiveObject, IPlaybackHeader
     {
+        bool isPlaylistVisible;
+
         public PlaybackHeaderViewModel(
             IPlaybackRecordedEventService recordedEventService,
             IModalController modalController,
@@ -79,7 +81,13 @@ namespace SyriRio.ExportPlayer.Playback
         public ReactiveCommand<object> ShowDetails { get; }
         public ReactiveCommand<object> ShowAuditLog { get; }
 
-        [Reactive] public bool IsPlaylistVisible { get; set; }
+        [Reactive]
+        public bool IsPlaylistVisible
+        {
+            get { return isPlaylistVisible; }
+            set { this.RaiseAndSetIfChanged(ref isPlaylistVisible, value); }
+        }
+
         [ObservableAsProperty] public bool IsAuditLogEnabled { get; }
         [ObservableAsProperty] public bool IsDetailsEnabled { get; }
     }

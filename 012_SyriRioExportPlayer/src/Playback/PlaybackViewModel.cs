@@ -18,6 +18,10 @@ namespace SyriRio.ExportPlayer.Playback
     public class PlaybackViewModel :
         PlaybackViewModelBase
     {
+        PlaylistViewModel playlistViewModel;
+        TimelineService timelineService;
+        IModalController modalController;
+
         public PlaybackViewModel(
             PlaylistViewModel playlist,
             PlaybackHeaderViewModel header,
@@ -86,18 +90,30 @@ namespace SyriRio.ExportPlayer.Playback
         public TimelineViewModel Timeline { get; }
         
         [Reactive]
-        public PlaylistViewModel PlaylistViewModel { get; set; }
+        public PlaylistViewModel PlaylistViewModel
+        {
+            get { return playlistViewModel; }
+            set { this.RaiseAndSetIfChanged(ref playlistViewModel, value); }
+        }
         
         /// <summary>
         /// Used to modify the selected streams
         /// </summary>
         [Reactive]
-        public TimelineService TimelineService { get; set; }
+        public TimelineService TimelineService
+        {
+            get { return timelineService; }
+            set { this.RaiseAndSetIfChanged(ref timelineService, value); }
+        }
         
         /// <summary>
         /// Modal Controller which is used to show "modal" popup windows
         /// </summary>
         [Reactive]
-        public IModalController ModalController { get; set; } 
+        public IModalController ModalController
+        {
+            get { return modalController; }
+            set { this.RaiseAndSetIfChanged(ref modalController, value); }
+        }
     }
 }

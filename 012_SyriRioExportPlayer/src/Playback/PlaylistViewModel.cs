@@ -12,6 +12,9 @@ namespace SyriRio.ExportPlayer.Playback
 {
     public class PlaylistViewModel : ReactiveViewModel, IPlaylist
     {
+        bool isEnabled;
+        IObservable<PlaybackState> playbackState;
+
         [ObservableAsProperty]
         public IEnumerable<RecordedEventCamerasViewModel> CameraGroups { get; }
 
@@ -21,10 +24,18 @@ namespace SyriRio.ExportPlayer.Playback
         public IObservable<IEnumerable<CameraViewModel>> SyncableCameras { get; }
 
         [Reactive]
-        public bool IsEnabled { get; set; }
+        public bool IsEnabled
+        {
+            get { return isEnabled; }
+            set { this.RaiseAndSetIfChanged(ref isEnabled, value); }
+        }
 
         [Reactive]
-        public IObservable<PlaybackState> PlaybackState { get; set; }
+        public IObservable<PlaybackState> PlaybackState
+        {
+            get { return playbackState; }
+            set { this.RaiseAndSetIfChanged(ref playbackState, value); }
+        }
 
         public PlaylistViewModel(
             IPlaybackRecordedEventService recordedEventService)

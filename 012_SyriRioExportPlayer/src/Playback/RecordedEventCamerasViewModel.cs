@@ -6,10 +6,10 @@ namespace SyriRio.ExportPlayer.Playback
     public class RecordedEventCamerasViewModel : CameraGroupViewModel
     {
         /// <summary>
-        /// Playback inside an exported event is never restricted, so every camera gets AllowAll.
+        /// Playback inside an exported event is never restricted, so every camera is Authorized.
         /// </summary>
         public RecordedEventCamerasViewModel(RecordedEvent recordedEvent) : 
-            base(recordedEvent, PlaybackAuthorization.AllowAll)
+            base(recordedEvent, PlaybackAuthorization.Authorized)
         {
         }
     }

@@ -78,7 +78,7 @@ namespace SyriRio.ExportPlayer.Playback
             var officerName = OfficerName.From(recordingEvent.Info.Officer.Name);
             var badgeNumber = BadgeNumber.From(String.Empty);
             var officerTitle = OfficerTitle.Empty;
-            var officer = Officer.From(officerId, officerName, badgeNumber, officerTitle);
+            var officer = Elx.Officer.From(officerId, officerName, badgeNumber, officerTitle);
 
             // The category comes from the tag whose label is the Category key. When there is no
             // such tag, the event is Uncategorized.
@@ -165,6 +165,12 @@ namespace SyriRio.ExportPlayer.Playback
                     : Option<Uri>.None();
 
                 var videoFormat = GetVideoFormat(videoFileUri);
+                // A transport stream carries its own telemetry: without a subtitle file, the .vtt
+                // beside the video is named here and generated from the video when first shown.
+                if (!subtitlesFileUri.HasValue && videoFormat == VideoFormat.TransportStream)
+                {
+                    subtitlesFileUri = Option<Uri>.Some(new Uri(Path.ChangeExtension(videoFileUri.Value.LocalPath, ".vtt")));
+                }
                 var hasSubtitles = HasSubtitles(subtitlesFileUri, videoFileUri);
 
                 streams.Add(new CameraStream(
@@ -244,7 +250,7 @@ namespace SyriRio.ExportPlayer.Playback
         }
 
         private static Option<Uri> GetSubtitlesFileUri(
-            DirectoryInfoBase streamFolderInfo)
+            IDirectoryInfo streamFolderInfo)
         {
             // Extensions are lower-cased before the match, so ".VTT" counts. The first matching
             // file in enumeration order is taken.
@@ -255,7 +261,7 @@ namespace SyriRio.ExportPlayer.Playback
         }
 
         private static Option<Uri> GetAuditLogUri(
-            DirectoryInfoBase rootDirectoryInfo,
+            IDirectoryInfo rootDirectoryInfo,
             IFileSystem fileSystem,
             string auditLogFileExtension)
         {
@@ -283,7 +289,7 @@ namespace SyriRio.ExportPlayer.Playback
 
         }
 
-        private static Option<Uri> GetVideoFileUri(DirectoryInfoBase streamFolderInfo)
+        private static Option<Uri> GetVideoFileUri(IDirectoryInfo streamFolderInfo)
         {
             return streamFolderInfo
                 .EnumerateFiles()

@@ -77,7 +77,7 @@ namespace SyriRio.ExportPlayer.Playback
             //      the parent of the folder that contains the event file
             //      the subfolders of that parent
             //      the subfolders of the folder that contains the event file
-            var possibleStreamFolders = new List<DirectoryInfoBase>();
+            var possibleStreamFolders = new List<IDirectoryInfo>();
             // Parent is null when the event file sits at a drive root; then only its own
             // subfolders are searched.
             var parentOfMerged = eventFile.Directory.Parent;
@@ -100,7 +100,7 @@ namespace SyriRio.ExportPlayer.Playback
             return query;
         }
         
-        private static StreamInfo GetStreamInfo(IFileSystem fileSystem, DirectoryInfoBase folder, Stream stream)
+        private static StreamInfo GetStreamInfo(IFileSystem fileSystem, IDirectoryInfo folder, Stream stream)
         {
             // looks for "Stream" or "Camera", followed by the stream number with possibly non-digit characters between them
             // the $ at the end means the number must be the last characters in the name
@@ -132,7 +132,7 @@ namespace SyriRio.ExportPlayer.Playback
         ///     it then looks for the jpg file of the name "{moniker} {number}.jpg", or "{moniker}{number}.jpg"
         /// where moniker is either "Camera" or "Stream", and number is the stream number
         /// </summary>
-        private static string GetThumbnailFilePath(IFileSystem fileSystem, DirectoryInfoBase folder, Stream stream, string moniker)
+        private static string GetThumbnailFilePath(IFileSystem fileSystem, IDirectoryInfo folder, Stream stream, string moniker)
         {
             string thumbnailFilePath = null;
 
