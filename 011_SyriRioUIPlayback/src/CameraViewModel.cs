@@ -46,7 +46,7 @@ namespace SyriRio.UI.Playback {
             StartTime = cameraStream.StartTime.ToString(System.Globalization.CultureInfo.CurrentCulture);
             DvrDeviceType = recordedEvent.DvrDeviceType;
             HasSyncData = cameraStream.HasSyncData.ToBool();
-            HasTwoChannels = cameraStream.AudioChannels == AudioChannels.Two;
+            HasTwoChannels = cameraStream.AudioChannels == AudioChannels.Stereo;
             LeftChannelName = string.IsNullOrEmpty(cameraStream.AudioLeftChannelName)
                 ? "Wireless"
                 : cameraStream.AudioLeftChannelName;
@@ -222,7 +222,7 @@ namespace SyriRio.UI.Playback {
         public Uri ThumbnailUri { get; }
         public string StartTime { get; }
         public string Duration { get; }
-        public Elx.Enumerations.DvrDeviceType DvrDeviceType { get; }
+        public Elx.DvrDeviceType DvrDeviceType { get; }
         public string LeftChannelName { get; }
         public string RightChannelName { get; }
         public ReactiveCommand<object> VideoSelection { get; }

@@ -10,6 +10,7 @@ namespace SyriRio.UI.Playback
     /// </summary>
     Single,
     OneUp,
-    TwoUp
+    TwoUp,
+    Edit
   }
 }

@@ -12,8 +12,6 @@ using ReactiveUI;
 using ReactiveUI.Events;
 using ReactiveUI.Fody.Helpers;
 using SyriRio.Elx;
-using SyriRio.Reactive;
-using SyriRio.Shell;
 using SyriRio.UI.Playback.Extensions;
 using SyriRio.UI.Reactive;
 

@@ -19,6 +19,7 @@ namespace SyriRio.UI.Playback
     {
         private readonly IFileSystem _fileSystem;
         private static int _lastInstanceId;
+        private bool _isContextExportPlayer;
 
         public int InstanceId { get; }
 
@@ -97,7 +98,11 @@ namespace SyriRio.UI.Playback
 
         public ReactiveCommand<object> Edit { get; }
 
-        [Reactive] public bool IsContextExportPlayer { get; set; }
+        [Reactive] public bool IsContextExportPlayer
+        {
+            get => _isContextExportPlayer;
+            set => this.RaiseAndSetIfChanged(ref _isContextExportPlayer, value);
+        }
         [ObservableAsProperty] public RecordedEvent RecordedEvent { get; }
         [ObservableAsProperty] public bool HasSecondaryTags { get; }
         [ObservableAsProperty] public string Reid { get; }

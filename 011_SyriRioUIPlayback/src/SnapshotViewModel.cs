@@ -13,6 +13,9 @@ namespace SyriRio.UI.Playback
 
     public class SnapshotViewModel : ReactiveModal
     {
+        private Bitmap snapshotBitmap;
+        private string lastSnapshotSavedFolder;
+
         public SnapshotViewModel(IFileSystem fileSystem)
         {
             this.Save = ReactiveCommand.Create();
@@ -50,10 +53,18 @@ namespace SyriRio.UI.Playback
         public BitmapImage BitmapImage => this.SnapshotBitmap.ToBitmapImage();
 
         [Reactive]
-        public Bitmap SnapshotBitmap { get; set; }
+        public Bitmap SnapshotBitmap
+        {
+            get => this.snapshotBitmap;
+            set => this.RaiseAndSetIfChanged(ref this.snapshotBitmap, value);
+        }
 
         [Reactive]
-        public string LastSnapshotSavedFolder { get; set; }
+        public string LastSnapshotSavedFolder
+        {
+            get => this.lastSnapshotSavedFolder;
+            set => this.RaiseAndSetIfChanged(ref this.lastSnapshotSavedFolder, value);
+        }
 
         public ReactiveCommand<object> Save { get; }
 

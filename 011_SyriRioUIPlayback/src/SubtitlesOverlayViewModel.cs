@@ -142,9 +142,25 @@ public class SubtitlesOverlayViewModel : ReactiveObject
 
     private readonly IAsyncCache _cache;
 
-    [Reactive] public IObservable<PlaybackRuntimeInfo> PlaybackRuntimeInfoStream { get; set; }
-    [Reactive] public IObservable<PlaybackState> PlaybackStateStream { get; set; }
-    [Reactive] public CameraPlaybackRole Role { get; set; }
+    private IObservable<PlaybackRuntimeInfo> _playbackRuntimeInfoStream;
+    private IObservable<PlaybackState> _playbackStateStream;
+    private CameraPlaybackRole _role;
+
+    [Reactive] public IObservable<PlaybackRuntimeInfo> PlaybackRuntimeInfoStream
+    {
+        get => _playbackRuntimeInfoStream;
+        set => this.RaiseAndSetIfChanged(ref _playbackRuntimeInfoStream, value);
+    }
+    [Reactive] public IObservable<PlaybackState> PlaybackStateStream
+    {
+        get => _playbackStateStream;
+        set => this.RaiseAndSetIfChanged(ref _playbackStateStream, value);
+    }
+    [Reactive] public CameraPlaybackRole Role
+    {
+        get => _role;
+        set => this.RaiseAndSetIfChanged(ref _role, value);
+    }
 
     [ObservableAsProperty]
     public IEnumerable<VttEntry> VttEntries { get; }

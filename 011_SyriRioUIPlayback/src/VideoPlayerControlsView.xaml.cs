@@ -78,7 +78,7 @@ namespace SyriRio.UI.Playback
                 d(this.Bind(ViewModel, vm => vm.Volume, v => v.VolumeSlider.Value));
 
                 // Converts the click X into the seeker's value range; clicking 150 of 300 pixels
-                // with Maximum 100 seeks to 50.
+                // with Maximum 1 seeks to 0.5, the fraction SetPosition takes.
                 d(Seeker.Events().MouseLeftButtonUp
                         .Select(x => x.GetPosition(Seeker).X / Seeker.ActualWidth * Seeker.Maximum)
                         .InvokeCommand(ViewModel.DidSeekToPosition));

@@ -22,6 +22,15 @@ namespace SyriRio.UI.Playback
         private readonly bool showSnapshot;
         private readonly bool showSyncToggle;
         private readonly bool showSyncModes;
+        private IObservable<PlaybackState> playbackStateStream;
+        private PlaybackSpeed playbackSpeed;
+        private bool areSubtitlesOn;
+        private bool isOneUpToggled;
+        private bool isTwoUpToggled;
+        private bool isSyncToggled;
+        private double volume;
+        private bool fullScreenToggled;
+        private bool showDebugInfo;
 
         /// <summary>
         /// Builds every control binding once at construction. None of the subscriptions are
@@ -44,14 +53,6 @@ namespace SyriRio.UI.Playback
             ShowDebugInfo = false;
             ShowDebugInfoButton = featureToggles.PlaybackDebugInfoFeatureToggle;
             Volume = settings.DefaultPlaybackVolume;
-            // PlaybackMode is also bound from the toggle-driven chain further down; both pipelines
-            // target the same property, so whichever emits last sets the value.
-            this.WhenAnyObservable(x => x.PlaybackStateStream)
-                .Select(x => x.PlaybackMode)
-                .DistinctUntilChanged()
-                .ApplyUiSchedulers()
-                .ToPropertyEx(this, x => x.PlaybackMode, PlaybackMode.Single);
-
             timerService.TimerTick
                 .Select(x => x.FormatForDisplay())
                 .ApplyUiSchedulers()
@@ -309,7 +310,11 @@ namespace SyriRio.UI.Playback
         public PlaybackMode PlaybackMode { get; }
 
         [ReactiveAttribute]
-        public IObservable<PlaybackState> PlaybackStateStream { get; set; }
+        public IObservable<PlaybackState> PlaybackStateStream
+        {
+            get => playbackStateStream;
+            set => this.RaiseAndSetIfChanged(ref playbackStateStream, value);
+        }
 
         [ObservableAsProperty]
         public double ProgressPosition { get; }
@@ -324,19 +329,39 @@ namespace SyriRio.UI.Playback
         public bool ShowPlay { get; }
 
         [ReactiveAttribute]
-        public PlaybackSpeed PlaybackSpeed { get; set; }
+        public PlaybackSpeed PlaybackSpeed
+        {
+            get => playbackSpeed;
+            set => this.RaiseAndSetIfChanged(ref playbackSpeed, value);
+        }
 
         [ReactiveAttribute]
-        public bool AreSubtitlesOn { get; set; }
+        public bool AreSubtitlesOn
+        {
+            get => areSubtitlesOn;
+            set => this.RaiseAndSetIfChanged(ref areSubtitlesOn, value);
+        }
 
         [ReactiveAttribute]
-        public bool IsOneUpToggled { get; set; }
+        public bool IsOneUpToggled
+        {
+            get => isOneUpToggled;
+            set => this.RaiseAndSetIfChanged(ref isOneUpToggled, value);
+        }
 
         [ReactiveAttribute]
-        public bool IsTwoUpToggled { get; set; }
+        public bool IsTwoUpToggled
+        {
+            get => isTwoUpToggled;
+            set => this.RaiseAndSetIfChanged(ref isTwoUpToggled, value);
+        }
 
         [ReactiveAttribute]
-        public bool IsSyncToggled { get; set; }
+        public bool IsSyncToggled
+        {
+            get => isSyncToggled;
+            set => this.RaiseAndSetIfChanged(ref isSyncToggled, value);
+        }
 
         [ObservableAsProperty]
         public bool ShowFullScreen { get; }
@@ -351,15 +376,27 @@ namespace SyriRio.UI.Playback
         public bool ShowSyncModeSelector { get; }
 
         [ReactiveAttribute]
-        public double Volume { get; set; }
+        public double Volume
+        {
+            get => volume;
+            set => this.RaiseAndSetIfChanged(ref volume, value);
+        }
 
         [ReactiveAttribute]
-        public bool FullScreenToggled { get; set; }
+        public bool FullScreenToggled
+        {
+            get => fullScreenToggled;
+            set => this.RaiseAndSetIfChanged(ref fullScreenToggled, value);
+        }
 
         public SnapshotViewModel SnapshotViewModel { get; }
 
         [ReactiveAttribute]
-        public bool ShowDebugInfo { get; set; }
+        public bool ShowDebugInfo
+        {
+            get => showDebugInfo;
+            set => this.RaiseAndSetIfChanged(ref showDebugInfo, value);
+        }
 
         public bool ShowDebugInfoButton { get; }
 

@@ -1,9 +1,9 @@
 namespace SyriRio.UI.Playback.Extensions
 {
-  using SyriRio.Elx.Enumerations;
+  using SyriRio.Elx;
 
   /// <summary>
-  /// <see cref="SyriRio.Elx.Enumerations.DvrDeviceType" />
+  /// <see cref="SyriRio.Elx.DvrDeviceType" />
   /// </summary>
   public static class DvrDeviceTypeExtensions
   {
