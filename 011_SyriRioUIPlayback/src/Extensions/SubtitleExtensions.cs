@@ -46,8 +46,8 @@ namespace SyriRio.UI.Playback.Extensions
         }
       }
 
-      // Matching is case-sensitive, so ".SSA" falls to None.
-      switch (extension)
+      // Matching ignores case, as the loader does, so ".VTT" gives Vtt.
+      switch (extension?.ToLowerInvariant())
       {
         case ".ssa":
         {
