@@ -105,8 +105,8 @@ namespace SyriRio.ExportPlayer.Playback
             // looks for "Stream" or "Camera", followed by the stream number with possibly non-digit characters between them
             // the $ at the end means the number must be the last characters in the name
             var pattern = $@"(?<streamMoniker>(?:stream|camera))\D*{stream.Number}$";
-            // With stream number 2, "Camera 2" and "stream_02" match, but "Camera 12" also matches
-            // because \D* allows zero characters and the 2 is still last.
+            // With stream number 2, "Camera 2" and "camera_2" match, but "Camera 12" and "stream_02"
+            // do not, because \D* cannot step over the digit before the 2.
             var match = Regex.Match(folder.Name, pattern, RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
             // Reading the group before checking Success is harmless: a failed match yields an
             // empty string.
