@@ -130,11 +130,15 @@ namespace SyriRio.Tests.Export
         [InlineData("camera_2", "4re", "Wireless", "Cabin", "2 Stereo")]
         [InlineData("Stream1", "m200", "NONE", "none", "1 None")]
         [InlineData("Camera 12", "m500", "Wireless", "Cabin", "")]
+        [InlineData("Camera 1|../Camera 1", "v300", "Wireless", "none", "1 Mono")]
         public void A_stream_folder_is_matched_by_name_and_its_audio_follows_the_device_and_channel_names(string folder, string dvr, string left, string right, string expected)
         {
             var eventFolder = Path.Combine(_root, "Event");
-            Directory.CreateDirectory(Path.Combine(eventFolder, folder));
-            File.WriteAllText(Path.Combine(eventFolder, folder, "video.mp4"), "");
+            foreach (var name in folder.Split('|'))
+            {
+                Directory.CreateDirectory(Path.Combine(eventFolder, name));
+                File.WriteAllText(Path.Combine(eventFolder, name, "video.mp4"), "");
+            }
             var streams = string.Concat(new[] { 1, 2 }.Select(n => $"<stream num=\"{n}\" audio-left=\"{left}\" audio-right=\"{right}\" />"));
             File.WriteAllText(Path.Combine(eventFolder, "event.xml"), $"<recording-event reid=\"00:11:22:33:44:55-1003\" start-time=\"2021-03-04T10:00:00Z\" " +
                 $"stop-time=\"2021-03-04T10:00:30Z\" dvr=\"{dvr}\"><info><officer id=\"1\">Lee</officer></info><video><streams>{streams}</streams></video></recording-event>");

@@ -89,7 +89,8 @@ namespace SyriRio.ExportPlayer.Playback
             possibleStreamFolders.AddRange(eventFile.Directory.GetDirectories());
             
             // One stream can match several candidate folders, giving several entries with the same
-            // stream number; StreamNumberEqualityComparer can collapse these by number.
+            // stream number; StreamNumberEqualityComparer collapses these by number, the first found
+            // staying.
             var query =
                 from stream in @event.Video.Streams
                 from folder in possibleStreamFolders
@@ -97,7 +98,7 @@ namespace SyriRio.ExportPlayer.Playback
                 where streamInfo != null
                 select streamInfo;
 
-            return query;
+            return query.Distinct(new StreamNumberEqualityComparer());
         }
         
         private static StreamInfo GetStreamInfo(IFileSystem fileSystem, IDirectoryInfo folder, Stream stream)
