@@ -6,7 +6,7 @@ namespace SyriRio.Elx
 	/// The number of a camera stream within an event ("Camera 2"). It converts to int, so it
 	/// compares with plain numbers and can be passed where an int is expected.
 	/// </summary>
-	public class StreamNumber : IComparable<StreamNumber>, IEquatable<StreamNumber>
+	public class StreamNumber : ValueObject<StreamNumber>, IComparable<StreamNumber>
 	{
 		private static readonly Random Random = new Random();
 
@@ -30,29 +30,14 @@ namespace SyriRio.Elx
 			return From(Random.Next(1, 10));
 		}
 
-		public bool Equals(StreamNumber other)
+		protected override bool EqualsCore(StreamNumber other)
 		{
-			return !ReferenceEquals(other, null) && _streamNumber == other._streamNumber;
+			return _streamNumber == other._streamNumber;
 		}
 
-		public override bool Equals(object obj)
-		{
-			return Equals(obj as StreamNumber);
-		}
-
-		public override int GetHashCode()
+		protected override int GetHashCodeCore()
 		{
 			return _streamNumber;
-		}
-
-		public static bool operator ==(StreamNumber left, StreamNumber right)
-		{
-			return Equals(left, right);
-		}
-
-		public static bool operator !=(StreamNumber left, StreamNumber right)
-		{
-			return !Equals(left, right);
 		}
 
 		public static implicit operator int(StreamNumber streamNumber)
