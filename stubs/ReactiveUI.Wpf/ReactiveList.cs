@@ -1,19 +1,13 @@
 // Stands in for the ReactiveUI 6.x ReactiveList<T>, which ReactiveUI 20 no longer has: a list
-// that notifies WPF of added and removed items and, with ChangeTrackingEnabled, reports property
-// changes of its items through ItemChanged.
-using System;
+// that notifies WPF of added and removed items. ChangeTrackingEnabled is only kept: nothing in
+// the program observes the item changes it would report.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.ComponentModel;
-using System.Reactive.Subjects;
 
 namespace ReactiveUI
 {
     public class ReactiveList<T> : ObservableCollection<T>
     {
-        readonly Subject<IReactivePropertyChangedEventArgs<T>> itemChanged = new Subject<IReactivePropertyChangedEventArgs<T>>();
-        bool changeTrackingEnabled;
-
         public ReactiveList()
         {
         }
@@ -22,63 +16,6 @@ namespace ReactiveUI
         {
         }
 
-        /// <summary>
-        /// Fires when a property of an item changes, while ChangeTrackingEnabled is on.
-        /// </summary>
-        public IObservable<IReactivePropertyChangedEventArgs<T>> ItemChanged => itemChanged;
-
-        public bool ChangeTrackingEnabled
-        {
-            get => changeTrackingEnabled;
-            set
-            {
-                if (changeTrackingEnabled == value)
-                    return;
-                changeTrackingEnabled = value;
-                foreach (var item in Items)
-                    Track(item, value);
-            }
-        }
-
-        protected override void InsertItem(int index, T item)
-        {
-            base.InsertItem(index, item);
-            Track(item, changeTrackingEnabled);
-        }
-
-        protected override void SetItem(int index, T item)
-        {
-            Track(Items[index], false);
-            base.SetItem(index, item);
-            Track(item, changeTrackingEnabled);
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            Track(Items[index], false);
-            base.RemoveItem(index);
-        }
-
-        protected override void ClearItems()
-        {
-            foreach (var item in Items)
-                Track(item, false);
-            base.ClearItems();
-        }
-
-        void Track(T item, bool on)
-        {
-            if (item is INotifyPropertyChanged notifying)
-            {
-                notifying.PropertyChanged -= OnItemPropertyChanged;
-                if (on)
-                    notifying.PropertyChanged += OnItemPropertyChanged;
-            }
-        }
-
-        void OnItemPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            itemChanged.OnNext(new ReactivePropertyChangedEventArgs<T>((T)sender, e.PropertyName));
-        }
+        public bool ChangeTrackingEnabled { get; set; }
     }
 }

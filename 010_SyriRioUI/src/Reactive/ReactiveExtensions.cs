@@ -69,7 +69,7 @@ namespace SyriRio.UI.Reactive
         }
 
         /// <summary>
-        /// Copies the items into a new list that also reports property changes of its items.
+        /// Copies the items into a new list with change tracking on.
         /// </summary>
         public static ReactiveList<T> ToReactiveListWithChangeTracking<T>(this IEnumerable<T> source)
         {
