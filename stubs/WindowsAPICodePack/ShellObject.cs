@@ -1,24 +1,63 @@
 // Stands in for Microsoft.WindowsAPICodePack.Shell (the Windows shell property store). There is no
-// shell here, so no property is found: GetProperty gives null and the callers' own fallbacks apply.
+// shell here, so TagLibSharp reads the media file's header: a video's duration and its frame width
+// and height. A file TagLib cannot read (a transport stream, an empty or corrupt file) has no
+// property, as the shell gives none, and the callers' own fallbacks apply.
 namespace Microsoft.WindowsAPICodePack.Shell
 {
+    using System;
+    using System.Collections.Generic;
     using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 
     public class ShellObject
     {
-        public ShellProperties Properties { get; } = new ShellProperties();
+        ShellObject(TagLib.Properties media)
+        {
+            Properties = new ShellProperties(media);
+        }
+
+        public ShellProperties Properties { get; }
 
         public static ShellObject FromParsingName(string parsingName)
         {
-            return new ShellObject();
+            try
+            {
+                using (var file = TagLib.File.Create(parsingName))
+                {
+                    return new ShellObject(file.Properties);
+                }
+            }
+            catch (Exception)
+            {
+                // TagLib throws its own exceptions for unsupported or corrupt files, and others
+                // for truncated boxes.
+                return new ShellObject(null);
+            }
         }
     }
 
     public class ShellProperties
     {
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        internal ShellProperties(TagLib.Properties media)
+        {
+            if (media == null)
+            {
+                return;
+            }
+
+            // The shell gives the duration in 100-ns units, which are TimeSpan ticks.
+            values["System.Media.Duration"] = (ulong)media.Duration.Ticks;
+            if (media.VideoWidth > 0)
+            {
+                values["System.Video.FrameWidth"] = (uint)media.VideoWidth;
+                values["System.Video.FrameHeight"] = (uint)media.VideoHeight;
+            }
+        }
+
         public IShellProperty<T> GetProperty<T>(string canonicalName)
         {
-            return null;
+            return values.TryGetValue(canonicalName, out var value) ? new ShellProperty<T>((T)value) : null;
         }
 
         public IShellProperty<T> GetProperty<T>(PropertyKey key)
@@ -33,6 +72,16 @@ namespace Microsoft.WindowsAPICodePack.Shell.PropertySystem
     public interface IShellProperty<T>
     {
         T Value { get; }
+    }
+
+    class ShellProperty<T> : IShellProperty<T>
+    {
+        public ShellProperty(T value)
+        {
+            Value = value;
+        }
+
+        public T Value { get; }
     }
 
     public struct PropertyKey

@@ -79,7 +79,7 @@ namespace SyriRio.Tests.Export
             Assert.Equal(new[]
             {
                 "1 TrafficStop/Camera 1: video.mp4 video.vtt video.json Thumbnails/front.jpg True Stereo",
-                "2 TrafficStop/Camera 2: video.mp4 - video.json - False Stereo",
+                "2 TrafficStop/Camera 2: video.mp4 - - - False Stereo",
             }, stop.Cameras.Select(Describe));
 
             var pursuit = Event(events, "1002");
@@ -99,11 +99,12 @@ namespace SyriRio.Tests.Export
         {
             var timeline = _mediator.Send(new CreateMasterTimeline(Load(new ExportPlayerRecordedEventService(_mediator))));
 
-            // The shell stand-in finds no duration, so the .ts without sync data gets a zero-length interval.
+            // Without sync data Camera 2 runs its MP4 header's 25 s from the event start; TagLib reads
+            // no .ts, so the Pursuit camera gets a zero-length interval.
             Assert.Equal(new[]
             {
                 "00:11:22:33:44:55-1001 - Camera 1: I0-10@0 G10-20@10 I20-30@10 G30-60@20",
-                "00:11:22:33:44:55-1001 - Camera 2: G0-5@0 I5-30@0 G30-60@25",
+                "00:11:22:33:44:55-1001 - Camera 2: I0-25@0 G25-60@25",
                 "00:11:22:33:44:55-1002 - Camera 1: G0-60@0 I60-60@0",
             }, timeline.Streams.Select(s => $"{s.StreamId}: " + string.Join(" ", s.Intervals.Select(i =>
                 $"{(i.IsGap ? "G" : "I")}{(i.Range.Start - T0).TotalSeconds}-{(i.Range.Stop - T0).TotalSeconds}@{i.VideoOffset.TotalSeconds}"))));
