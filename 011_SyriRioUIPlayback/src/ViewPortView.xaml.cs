@@ -38,9 +38,16 @@ namespace SyriRio.UI.Playback
                 // its overlay, on the UI thread since it reads the visual tree.
                 d(this.WhenAnyValue(x => x.ViewModel).WhereNotNull().Subscribe(vm =>
                 {
-                    vm.VideoPlayer = Player;
                     vm.CreateViewportImage = () => Observable.Start(() => Viewport.ToBitmap(), RxApp.MainThreadScheduler);
                 }));
+
+                // A view port that is not shown (the right one in single and one-up) gets no media,
+                // and its player would stay unloaded and hold the master timer paused. The player
+                // goes to the view model once the view port is first shown, and stays there.
+                var shown = Observable.FromEvent<DependencyPropertyChangedEventHandler, bool>(
+                        h => (s, e) => h((bool)e.NewValue), h => IsVisibleChanged += h, h => IsVisibleChanged -= h)
+                    .StartWith(IsVisible).FirstAsync(visible => visible);
+                d(this.WhenAnyValue(x => x.ViewModel).WhereNotNull().CombineLatest(shown, (vm, _) => vm).Subscribe(vm => vm.VideoPlayer = Player));
 
                 d(this.OneWayBind(this.ViewModel, vm => vm.Subtitles, v => v.Subtitles.ViewModel));
                 d(this.OneWayBind(this.ViewModel, vm => vm.NextIntervalInTime, v => v.NextIntervalMessage.Text));
