@@ -162,6 +162,7 @@ namespace SyriRio.Elx.Subtitles
 				else
 				{
 					content.FastLockSpeed = string.Empty;
+					content.HasRadar = false;
 				}
 
 				if (DisplayInfo.IsDisplayBitSet(visibility, DisplayInfo.SHOW_TGT_SPEED))

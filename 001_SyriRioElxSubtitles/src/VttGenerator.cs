@@ -43,9 +43,8 @@ namespace SyriRio.Elx.Subtitles
 			byte[] buffer = new byte[PacketInfo.TS_PKT_SIZE];
 			bool initialized = false;
 
-			// A short final read still gets parsed with the stale tail of the previous packet in
-			// the buffer.
-			while (source.Read(buffer, 0, PacketInfo.TS_PKT_SIZE) != 0)
+			// A short final read is not a whole packet, so reading stops there.
+			while (source.Read(buffer, 0, PacketInfo.TS_PKT_SIZE) == PacketInfo.TS_PKT_SIZE)
 			{
 				if (buffer[0] != PacketInfo.TS_SYNC_BYTE)
 				{
@@ -87,7 +86,7 @@ namespace SyriRio.Elx.Subtitles
 								skip2 += field_length;
 								if (5 + skip2 + 14 <= PacketInfo.TS_PKT_SIZE)
 								{
-									this._videoTimeOrigin = GetPts(b + skip2);
+									this._videoTimeOrigin = GetPts(b + field_length);
 
 									this.Log().Debug("Video time (adaptation) origin set to: {0}", this._videoTimeOrigin);
 								}
@@ -252,6 +251,13 @@ namespace SyriRio.Elx.Subtitles
 						ParsePesHeader(b + field_length);
 					}
 				}
+
+				// The payload after the adaptation field is read as that of a packet without one.
+				var packet = new byte[PacketInfo.TS_PKT_SIZE];
+				Buffer.BlockCopy(buffer, 0, packet, 0, 4);
+				packet[3] = (byte)(buffer[3] & ~0x20);
+				Buffer.BlockCopy(buffer, 5 + field_length, packet, 4, PacketInfo.TS_PKT_SIZE - 5 - field_length);
+				ParseSyriRioStream(packet, content, dest);
 			}
 			else if (
 				((buffer[3] & 0x30) == 0x10)
@@ -298,8 +304,8 @@ namespace SyriRio.Elx.Subtitles
 					if (systemTick == 0)
 						this._startTick = (long)content.SystemTick;
 
-					// This uses the tick from before the parse, so a cue ends one tick after the
-					// previous packet's tick.
+					// This uses the tick from before the parse, so a cue ends two ticks after the
+					// previous packet's tick: one tick after its own when packets come every tick.
 					long tmpTick = (long)systemTick + 1 - this._startTick;
 					if (modified && tmpTick > 0)
 					{

@@ -157,14 +157,15 @@ namespace SyriRio.Subtitles
                 if (DisplayInfo.IsDisplayBitSet(visibility, DisplayInfo.SHOW_FST_LCK_SPEED))
                 {
                     content.FastLockSpeed = GetSpeed(buffer, DataIndex.FST_LCK_SPEED);
-                    // HasRadar is only ever set to true here and below, and is never reset within
-                    // this method.
+                    // HasRadar is cleared below when fast lock is hidden, and the target speed can
+                    // set it again.
                     content.HasRadar = !string.IsNullOrEmpty(content.FastLockSpeed);
                     content.RadarSpeed = string.Empty;
                 }
                 else
                 {
                     content.FastLockSpeed = string.Empty;
+                    content.HasRadar = false;
                 }
 
                 if (DisplayInfo.IsDisplayBitSet(visibility, DisplayInfo.SHOW_TGT_SPEED))

@@ -33,9 +33,9 @@ namespace SyriRio.Subtitles
             var startProcessing = false;
             var context = new FrameContent();
 
-            // Read may return fewer than 188 bytes near the end of the stream, in which case the
-            // rest of the buffer keeps bytes from the previous packet.
-            while (source.Read(buffer, 0, PacketInfo.TS_PKT_SIZE) != 0)
+            // A read of fewer than 188 bytes near the end of the stream is not a whole packet, so
+            // reading stops there.
+            while (source.Read(buffer, 0, PacketInfo.TS_PKT_SIZE) == PacketInfo.TS_PKT_SIZE)
             {
                 if (buffer[0] != PacketInfo.TS_SYNC_BYTE)
                 {
@@ -84,7 +84,7 @@ namespace SyriRio.Subtitles
                                     skip += (uint)adaptationOffset;
                                     if (skip + 14 <= (uint)(buffer.Length - 5))
                                     {
-                                        _videoTimeOrigin = GetPts(ptr + skip);
+                                        _videoTimeOrigin = GetPts(ptr + adaptationOffset);
                                         this.Log().Debug("Video time (adaptation) origin set to: {0}", _videoTimeOrigin);
                                     }
                                 }
@@ -236,6 +236,13 @@ namespace SyriRio.Subtitles
                         ParsePesHeader(ptr + adaptationOffset);
                     }
                 }
+
+                // The payload after the adaptation field is read as that of a packet without one.
+                var packet = new byte[PacketInfo.TS_PKT_SIZE];
+                Buffer.BlockCopy(buffer, 0, packet, 0, 4);
+                packet[3] = (byte)(buffer[3] & ~0x20);
+                Buffer.BlockCopy(buffer, 5 + adaptationOffset, packet, 4, buffer.Length - 5 - adaptationOffset);
+                ParseSyriRioStream(packet, content, dest);
             }
             else if ((((buffer[3] & 48) == 16)) && (IsSet(buffer[1], 0x40)))
             {
@@ -290,8 +297,8 @@ namespace SyriRio.Subtitles
                     }
 
                     // Each tick is half a second. For example a previous tick 4 past the start
-                    // gives last 5, ending the cue at 3 seconds. The cue ends one tick after the
-                    // previous packet's tick.
+                    // gives last 5, ending the cue at 3 seconds. The cue ends two ticks after the
+                    // previous packet's tick: one tick after its own when packets come every tick.
                     content.To = TimeSpan.FromMilliseconds(last * 500 + 500);
                     var generator = new FrameGenerator();
                     string gen = Matroskatize(generator.TransformText(content));

@@ -128,6 +128,14 @@ namespace SyriRio.Tests.Subtitles
 		[Theory]
 		[InlineData("001")]
 		[InlineData("005")]
+		public void A_telemetry_packet_behind_an_adaptation_field_gives_the_same_cue(string part)
+		{
+			Assert.Equal(Generate(part, Recording), Generate(part, Recording.Select(p => p == Recording[3] ? TransportStream.WithAdaptationField(p, 20) : p)));
+		}
+
+		[Theory]
+		[InlineData("001")]
+		[InlineData("005")]
 		public void A_packet_with_the_date_hidden_still_reads_the_fields_after_it(string part)
 		{
 			var vtt = Generate(part, new[] { Telemetry(1000, Shown), Telemetry(1001, Shown & ~1u | Mic, "Jones") });

@@ -70,6 +70,18 @@ namespace SyriRio.Tests.Support
 			return packet;
 		}
 
+		/// <summary>The packet with an adaptation field of length bytes (flags, then stuffing) before its payload, which loses its tail.</summary>
+		public static byte[] WithAdaptationField(byte[] packet, byte length)
+		{
+			var result = Enumerable.Repeat((byte)0xFF, PacketSize).ToArray();
+			System.Array.Copy(packet, result, 4);
+			result[3] |= 0x20;
+			result[4] = length;
+			result[5] = 0;
+			System.Array.Copy(packet, 4, result, 5 + length, PacketSize - 5 - length);
+			return result;
+		}
+
 		public static MemoryStream ToStream(IEnumerable<byte[]> packets) => new MemoryStream(packets.SelectMany(p => p).ToArray());
 
 		public static void WriteFile(string path, IEnumerable<byte[]> packets) => File.WriteAllBytes(path, packets.SelectMany(p => p).ToArray());
