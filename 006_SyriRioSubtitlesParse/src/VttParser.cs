@@ -26,8 +26,8 @@ namespace SyriRio.Subtitles.Parse
                 throw new ArgumentNullException(nameof(entryCallback), @"Must provide a callback");
             }
 
-            // The window is widened by half a second on both edges, e.g. from 10s to 20s becomes
-            // 9.5s to 19.5s. A zero start is not moved, so it never goes negative.
+            // The window is moved back by half a second, e.g. from 10s to 20s becomes 9.5s to
+            // 19.5s. A zero start is not moved, so it never goes negative.
             System.TimeSpan offset = System.TimeSpan.FromMilliseconds(500);
             if (from != System.TimeSpan.Zero)
             {
