@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using MediatR;
 using SyriRio.Elx;
 using SyriRio.Elx.Enumerations;
@@ -27,6 +29,9 @@ namespace SyriRio.Tests.Core
 			PathString path = "/Export/Camera1/Video.TS";
 			Assert.True(path == (PathString)"/export/camera1/video.ts");
 			Assert.False(path == null);
+			// A character invalid in a name is replaced; the root and the folder separators stay.
+			var folder = Path.Combine(Path.GetTempPath(), "case 1");
+			Assert.Equal(Path.Combine(folder, "a_b.ts"), (string)new PathString(Path.Combine(folder, "a\0b.ts")).StripInvalidCharacters("_"));
 
 			// DeviceId keeps the base comparison, which is ordinal.
 			Assert.True(DeviceId.From("KITT") == DeviceId.From("KITT"));
@@ -46,6 +51,17 @@ namespace SyriRio.Tests.Core
 			Assert.NotEqual(id, CameraStreamId.From("AA:BB:CC:DD:EE:FF-123", StreamNumber.From(3)));
 			Assert.Same(CameraStreamId.Empty, CameraStreamId.From(Reid.Empty, StreamNumber.From(0)));
 			Assert.Equal("AA:BB:CC:DD:EE:FF-123 - Camera 2", id.ToString());
+		}
+
+		[Fact]
+		public void The_cache_shares_a_lookup_and_runs_a_failed_one_again()
+		{
+			var cache = new AsyncMemoryCache();
+			var key = Guid.NewGuid().ToString();
+
+			Assert.True(cache.GetOrAdd(key, () => Task.FromException<int>(new IOException("locked"))).IsFaulted);
+			Assert.Equal(2, cache.GetOrAdd(key, () => Task.FromResult(2)).Result);
+			Assert.Equal(2, cache.GetOrAdd(key, () => Task.FromResult(3)).Result);
 		}
 
 		[Fact]

@@ -6,7 +6,8 @@ namespace SyriRio.Elx
 {
     /// <summary>
     /// Caches the Task rather than its result, so concurrent callers share one pending lookup. The
-    /// check and the Set are not atomic, so a race can run addFunc twice.
+    /// check and the Set are not atomic, so a race can run addFunc twice. A faulted or cancelled
+    /// task is replaced by the next lookup.
     /// </summary>
     public class AsyncMemoryCache : IAsyncCache
     {
@@ -18,7 +19,7 @@ namespace SyriRio.Elx
         public Task<T> GetOrAdd<T>(string key, Func<Task<T>> addFunc)
         {
             var result = _internalCache[key] as Task<T>;
-            if (result == null)
+            if (result == null || result.IsFaulted || result.IsCanceled)
             {
                 result = addFunc();
                 // An empty policy means no expiry; the entry stays until the cache evicts it.
@@ -31,7 +32,7 @@ namespace SyriRio.Elx
         public Task<T> GetOrAdd<T>(string key, Func<Task<T>> addFunc, TimeSpan expiration)
         {
             var result = _internalCache[key] as Task<T>;
-            if (result == null)
+            if (result == null || result.IsFaulted || result.IsCanceled)
             {
                 result = addFunc();
                 // This is an absolute expiry counted from when the entry is added, not a sliding

@@ -28,7 +28,7 @@ namespace SyriRio.Elx
                 return Empty;
             }
 
-            if (string.Equals(Unassigned.ToString(), officerName, StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(Unassigned.LastName, officerName.Trim(), StringComparison.OrdinalIgnoreCase))
             {
                 return Unassigned;
             }
@@ -55,8 +55,8 @@ namespace SyriRio.Elx
             string.Compare(LastName + FirstName, other.LastName + other.FirstName, StringComparison.InvariantCulture);
 
         /// <summary>
-        /// Unassigned prints as " Unassigned" with a leading space, and that exact form is what
-        /// From compares against.
+        /// Unassigned prints as " Unassigned" with a leading space; From takes it with or without
+        /// the space.
         /// </summary>
         public override string ToString() =>
             FirstName + " " + LastName;

@@ -123,9 +123,9 @@ namespace SyriRio.Elx
 
 		public PathString ChangeDrive(PathString newDrivePath)
 		{
-			// Every occurrence of the root is removed, not only the leading one, and Combine then
-			// strips a leading backslash from the remainder.
-			return newDrivePath.Combine(Value.Replace(Path.GetPathRoot(this), string.Empty));
+			// Only the leading root is removed (a relative path has none), and Combine then strips a
+			// leading backslash from the remainder.
+			return newDrivePath.Combine(Value.Substring(Path.GetPathRoot(this).Length));
 		}
 
 		public PathString ChangeExtension(string extension)
@@ -164,11 +164,14 @@ namespace SyriRio.Elx
 
 		public PathString StripInvalidCharacters(string replaceWith)
 		{
-			var invalidChars = new string(Path.GetInvalidFileNameChars()) + new string(Path.GetInvalidPathChars());
+			var invalidChars = new string(Path.GetInvalidFileNameChars().Concat(Path.GetInvalidPathChars())
+				.Except(new[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }).ToArray());
 
 			var invalidString = new Regex($"[{Regex.Escape(invalidChars)}]");
 
-			return new PathString(invalidString.Replace(Value, replaceWith));
+			// The root (a drive such as "C:\") and the separators between folders are kept.
+			var root = Path.GetPathRoot(Value);
+			return new PathString(root + invalidString.Replace(Value.Substring(root.Length), replaceWith));
 		}
 
 		public bool HasExtension(string extension) => !string.IsNullOrWhiteSpace(extension) && HasExtension(new [] { extension });
