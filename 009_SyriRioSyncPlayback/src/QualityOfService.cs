@@ -25,9 +25,9 @@ namespace SyriRio.SyncPlayback
         /// <returns></returns>
         public static int GetNtpOffset(int value)
         {
-            // The top bits above bit 5 hold the NTP source, so a byte 0xE7 gives 7. Callers pass a
-            // whole int, and any bits above the byte would also land here.
-            return value >> 5;
+            // The three bits above bit 5 hold the NTP source, so a byte 0xE7 gives 7. Callers pass a
+            // whole int, so the bits above the byte are masked off.
+            return (value >> 5) & 0x07;
         }
 
         /// <summary>

@@ -22,9 +22,8 @@ namespace SyriRio.SyncPlayback
             {
                 var syncData = _extractor.GetSyncData(tsVideoFile);
                 var serializer = new JsonSerializer();
-                // The output file is opened through System.IO rather than the injected file
-                // system. Only the file name is taken from the injected Path.
-                using (var sw = new StreamWriter(jsonOutputFile))
+                // The output file is created through the injected file system.
+                using (var sw = _fileSystem.File.CreateText(jsonOutputFile))
                 using (var writer = new JsonTextWriter(sw))
                 {
                     serializer.DateFormatHandling = DateFormatHandling.IsoDateFormat;

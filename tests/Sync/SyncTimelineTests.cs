@@ -36,10 +36,14 @@ namespace SyriRio.Tests.Sync
 				TransportStream.SyncPacket(S + 5, 250000, 0xE7),
 				TransportStream.SyncPacket(S + 6, 0, 0xE7),
 			});
+			// A non-zero upper byte in the first QoS word holds no NTP source bits.
+			File.WriteAllBytes(video, File.ReadAllBytes(video).Select((b, i) => i == 21 ? (byte)0x12 : b).ToArray());
 
 			var result = SyncPlaybackJsonWriterFactory.Create().CreateSyncPlaybackFile(video);
 
 			Assert.Equal((SyncDataResultStatus.SyncData, "video.json"), (result.Status, result.FilePath));
+			var points = Newtonsoft.Json.JsonConvert.DeserializeObject<SyncData>(File.ReadAllText(Path.Combine(_folder, result.FilePath))).DataPoints;
+			Assert.All(points, p => Assert.Equal((7, 0, 7), (p.NtpOffset, p.GpsLockLevel, p.ConfidenceScore)));
 			var request = new TimelineRequest();
 			request.Add("camera 1", Path.Combine(_folder, result.FilePath));
 			request.Add("camera 2", Path.Combine(_folder, "missing.json"));
