@@ -33,9 +33,9 @@ namespace SyriRio.UI.Playback {
         }
 
         protected override int GetHashCodeCore() {
-            // The hash uses the reference hash of the stream sequence, so two equal timelines with
-            // separate sequences can hash differently.
-            return TotalRange.GetHashCode() ^ Streams.GetHashCode() ^ 847;
+            // The hash uses the stream count, not the sequence's reference hash, so two equal
+            // timelines with separate sequences hash the same.
+            return TotalRange.GetHashCode() ^ Streams.Count() ^ 847;
         }
 
         public DateTimeRange TotalRange { get; }

@@ -218,9 +218,9 @@ namespace SyriRio.UI.Playback
 
         protected override int GetHashCodeCore()
         {
-            // Uses the list's reference hash, so equal streams from separate lists can hash
-            // differently.
-            return StreamId.GetHashCode() ^ TotalRange.GetHashCode() ^ Intervals.GetHashCode() ^ 349;
+            // Uses the interval count, not the list's reference hash, so equal streams from separate
+            // lists hash the same.
+            return StreamId.GetHashCode() ^ TotalRange.GetHashCode() ^ Intervals.Count ^ 349;
         }
 
 

@@ -17,6 +17,7 @@ namespace SyriRio.UI.Playback
         {
             var leadingGaps = new List<TimelineStreamInterval>();
             var intervals = new List<TimelineStreamInterval>();
+            TimelineStreamInterval previous = null;
             foreach (var interval in @this.Intervals)
             {
                 // Playable intervals before any gap has been seen keep their original times.
@@ -38,9 +39,14 @@ namespace SyriRio.UI.Playback
                         var gapsDuration = intervals.Where(x => x.IsGap).Select(x => x.Range.Duration).Sum();
                         intervalStart = intervalStart.Add(gapsDuration);
 
-                        var newGap = TimelineStreamInterval.CreateGap(intervalStart, gapSize, interval.VideoOffset);
-                        intervals.Add(newGap);
-                        intervalStart = intervalStart.Add(gapSize);
+                        // A gap is inserted only where the original had one, not between
+                        // adjacent playable intervals.
+                        if (previous.IsGap)
+                        {
+                            var newGap = TimelineStreamInterval.CreateGap(intervalStart, gapSize, interval.VideoOffset);
+                            intervals.Add(newGap);
+                            intervalStart = intervalStart.Add(gapSize);
+                        }
                     }
                     var newInterval = TimelineStreamInterval.CreateInterval(intervalStart, interval.Range.Duration, interval.VideoOffset);
                     intervals.Add(newInterval);
@@ -51,6 +57,7 @@ namespace SyriRio.UI.Playback
                     // dropped.
                     leadingGaps.Add(interval);
                 }
+                previous = interval;
             }
 
             return TimelineStream.From(@this.StreamId, intervals);
@@ -125,9 +132,11 @@ namespace SyriRio.UI.Playback
                 previous = active;
             }
 
-            // Adds the last interval, which the loop never writes. On an empty stream this adds
-            // null.
-            intervals.Add(active);
+            // Adds the last interval, which the loop never writes; an empty stream has none.
+            if (active != null)
+            {
+                intervals.Add(active);
+            }
             return TimelineStream.From(@this.StreamId, intervals);
         }
 
@@ -165,15 +174,14 @@ namespace SyriRio.UI.Playback
                             active, interval.Range.Stop, start);
                 }
 
-                // Clipping the stop builds from the original interval, so a start clipped just
-                // above is lost when both apply.
+                // Clipping the stop builds on the start clipped just above, when both apply.
                 if (totalRange.Stop < interval.Range.Stop)
                 {
                     newInterval = (interval.IsPlayable) ?
                         TimelineStreamInterval.CreateInterval(
-                            interval.Range.Start, totalRange.Stop, interval.VideoOffset) :
+                            newInterval.Range.Start, totalRange.Stop, newInterval.VideoOffset) :
                         TimelineStreamInterval.CreateGap(
-                            interval.Range.Start, totalRange.Stop, interval.VideoOffset);
+                            newInterval.Range.Start, totalRange.Stop, newInterval.VideoOffset);
                 }
 
                 // Drops intervals that lie entirely outside totalRange.
@@ -183,8 +191,12 @@ namespace SyriRio.UI.Playback
                     boxed.Add(newInterval);
                 }
 
-                // The cursor follows the unclipped stop.
-                active = interval.Range.Stop;
+                // The cursor follows the unclipped stop, and never moves back past an interval
+                // that ended before it.
+                if (interval.Range.Stop > active)
+                {
+                    active = interval.Range.Stop;
+                }
             }
 
             if (boxed.Count > 0 && boxed.Last().Range.Stop < totalRange.Stop)

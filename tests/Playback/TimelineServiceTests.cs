@@ -45,6 +45,8 @@ namespace SyriRio.Tests.Playback
             Intervals = intervals.Select(i => new StreamInterval { Start = T0.AddSeconds(i.start), Stop = T0.AddSeconds(i.stop), Offset = TimeSpan.FromSeconds(i.offset) }).ToList()
         };
 
+        static (int, int, int)[] Triples(int[] numbers) => numbers.Chunk(3).Select(i => (i[0], i[1], i[2])).ToArray();
+
         static string Describe(TimelineStream s) => string.Join(" ", s.Intervals.Select(i =>
             $"{(i.IsGap ? "G" : "I")}{(i.Range.Start - T0).TotalSeconds}-{(i.Range.Stop - T0).TotalSeconds}@{i.VideoOffset.TotalSeconds}"));
 
@@ -59,13 +61,14 @@ namespace SyriRio.Tests.Playback
         }
 
         [Theory]
-        [InlineData(".ts", PlaybackMode.OneUp, "I0-9@0 G9-21@9 I21-30@21")]   // TS: gaps count into the offset, 1 s padding around gaps
-        [InlineData(".mp4", PlaybackMode.OneUp, "I0-10@0 G10-20@10 I20-30@10")]
-        [InlineData(".ts", PlaybackMode.Single, "I0-9@0 G9-10@21 I10-19@21")]  // Single: gaps collapsed to 1 s
-        public void Builds_the_timeline_of_the_selected_camera(string extension, PlaybackMode mode, string expected)
+        [InlineData(".ts", PlaybackMode.OneUp, new[] { 0, 10, 0, 20, 30, 10 }, "I0-9@0 G9-21@9 I21-30@21")]   // TS: gaps count into the offset, 1 s padding around gaps
+        [InlineData(".mp4", PlaybackMode.OneUp, new[] { 0, 10, 0, 20, 30, 10 }, "I0-10@0 G10-20@10 I20-30@10")]
+        [InlineData(".ts", PlaybackMode.Single, new[] { 0, 10, 0, 20, 30, 10 }, "I0-9@0 G9-10@21 I10-19@21")]  // Single: gaps collapsed to 1 s
+        [InlineData(".mp4", PlaybackMode.Single, new[] { 0, 10, 0, 20, 25, 10, 25, 30, 15 }, "I0-10@0 G10-11@10 I11-16@10 I16-21@15")]  // no gap between adjacent intervals
+        public void Builds_the_timeline_of_the_selected_camera(string extension, PlaybackMode mode, int[] intervals, string expected)
         {
             var camera = Camera(1, extension);
-            var sync = new Timeline { Streams = new[] { Sync(camera, (0, 10, 0), (20, 30, 10)) } };
+            var sync = new Timeline { Streams = new[] { Sync(camera, Triples(intervals)) } };
             var selection = new SelectedStreams(LeftVideoSelection.From(camera), RightVideoSelection.Empty, AudioStreamSelection.From(MediaAudioChannel.Stereo, camera));
 
             var timeline = SelectionTimeline(EventWith(camera), sync, selection, mode);
@@ -73,18 +76,21 @@ namespace SyriRio.Tests.Playback
             Assert.Equal(expected, Describe(timeline.Streams.First()));
         }
 
-        [Fact]
-        public void Boxes_the_audio_stream_to_the_range_of_the_video()
+        [Theory]
+        [InlineData(0, new[] { 5, 40, 0 }, "G0-5@0 I5-30@0")]
+        // An interval that ends before the video starts leaves the cursor there; the next is clipped at both ends.
+        [InlineData(5, new[] { 0, 2, 0, 3, 40, 2 }, "I5-30@4")]
+        public void Boxes_the_audio_stream_to_the_range_of_the_video(int videoStart, int[] audioIntervals, string expectedAudio)
         {
             var video = Camera(1, ".mp4");
             var audio = Camera(2, ".mp4");
-            var sync = new Timeline { Streams = new[] { Sync(video, (0, 30, 0)), Sync(audio, (5, 40, 0)) } };
+            var sync = new Timeline { Streams = new[] { Sync(video, (videoStart, 30, 0)), Sync(audio, Triples(audioIntervals)) } };
             var selection = new SelectedStreams(LeftVideoSelection.From(video), RightVideoSelection.Empty, AudioStreamSelection.From(MediaAudioChannel.Stereo, audio));
 
             var timeline = SelectionTimeline(EventWith(video, audio), sync, selection, PlaybackMode.OneUp);
 
-            Assert.Equal(new[] { "I0-30@0", "G0-5@0 I5-30@0" }, timeline.Streams.Select(Describe));
-            Assert.Equal(TimeSpan.FromSeconds(30), timeline.TotalRange.Duration);
+            Assert.Equal(new[] { $"I{videoStart}-30@0", expectedAudio }, timeline.Streams.Select(Describe));
+            Assert.Equal(TimeSpan.FromSeconds(30 - videoStart), timeline.TotalRange.Duration);
         }
 
         [Fact]
@@ -97,6 +103,16 @@ namespace SyriRio.Tests.Playback
             var timeline = sync.ToPlaybackTimeline(new[] { EventWith(first, second) });
 
             Assert.Equal(new[] { "I0-10@0 G10-20@10 I20-30@10 G30-40@20", "G0-5@0 I5-40@0" }, timeline.Streams.Select(Describe));
+            // An equal timeline built again hashes the same.
+            Assert.Contains(sync.ToPlaybackTimeline(new[] { EventWith(first, second) }), new HashSet<PlaybackTimeline> { timeline });
+        }
+
+        [Fact]
+        public void Padding_an_empty_stream_adds_no_interval()
+        {
+            var stream = TimelineStream.Empty(Camera(1, ".ts").StreamId);
+
+            Assert.Empty(stream.AddPaddingAroundGaps(TimeSpan.FromSeconds(1)).Intervals);
         }
 
         [Fact]
