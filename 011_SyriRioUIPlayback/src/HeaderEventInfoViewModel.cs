@@ -88,10 +88,9 @@ namespace SyriRio.UI.Playback
                 .ApplyUiSchedulers()
                 .ToPropertyEx(this, x => x.StartTime, "N/A");
 
-            // Without an event this yields null, and the header falls back to
-            // DvrDeviceType.Default.
+            // Without an event the header falls back to DvrDeviceType.Default.
             this.WhenAnyValue(x => x.RecordedEvent)
-                .Select(x => x?.DvrDeviceType)
+                .Select(x => x?.DvrDeviceType ?? DvrDeviceType.Default)
                 .ApplyUiSchedulers()
                 .ToPropertyEx(this, x => x.DvrDeviceType, DvrDeviceType.Default);
         }

@@ -58,11 +58,14 @@ namespace SyriRio.UI.Playback
             handler = new TimerEventHandler(TimerHandler);
             // Changes to Interval take effect only after the timer is stopped and started again.
             timerID = timeSetEvent(interval, 0, handler, IntPtr.Zero, EVENT_TYPE);
+            // A timer that could not be created leaves nothing for Stop, so the resolution is
+            // released here.
+            if (timerID == 0) { timeEndPeriod(1); }
         }
 
         private void TimerHandler(Int32 id, Int32 msg, IntPtr user, Int32 dw1, Int32 dw2)
         {
-            if (Tick != null) { Tick(this, new EventArgs()); }
+            Tick?.Invoke(this, new EventArgs());
         }
 
         public void Stop()

@@ -275,13 +275,16 @@ namespace SyriRio.UI.Playback
                 try
                 {                               
                     // Calling Play on ended media would not restart it, so it is stopped first and
-                    // Play starts from the beginning.
+                    // Play starts from the beginning. StopAsync clears the media, which Play then
+                    // restarts, so it is published again.
                     if (vlcActiveMediaState == MediaState.Ended)
                     {
                         this.Log().Debug($"[Instance] = [{InstanceId}] [PlayAsync], media ended, stopping before calling play.");
+                        var media = await MediaChanged.FirstAsync();
                         _stateChanged.OnNext(ObservableVideoPlayerMediaState.Stopping);
                         await StopAsync();
                         _stateChanged.OnNext(ObservableVideoPlayerMediaState.Stopped);  
+                        MediaChanged.OnNext(media);
                     }
 
                     this.Log().Debug($"[Instance] = [{InstanceId}] [PlayAsync], calling play.");                    

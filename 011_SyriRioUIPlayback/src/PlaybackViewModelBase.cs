@@ -214,10 +214,10 @@ namespace SyriRio.UI.Playback
 					       // half-built selection.
 					       if ((!x.left.IsEmpty() || !x.right.IsEmpty()) && !x.audio.IsEmpty())
 					       {
-						       // In TwoUp a combination is passed on only while the audio stream
-						       // is the left stream's; any other audio pick is dropped rather than
-						       // emitted.
-						       var leftAndRightNotEqual = x.mode == PlaybackMode.TwoUp && x.left.StreamId == x.audio.StreamId;
+						       // In TwoUp a combination is passed on only while the left and right
+						       // streams differ; the same camera on both sides is dropped rather
+						       // than emitted.
+						       var leftAndRightNotEqual = x.mode == PlaybackMode.TwoUp && x.left.StreamId != x.right.StreamId;
 						       // Outside TwoUp every complete combination is passed on.
 						       var never = x.mode != PlaybackMode.TwoUp;
 
@@ -338,8 +338,8 @@ namespace SyriRio.UI.Playback
 			IObservable<PlaybackMode> currentPlaybackMode)
 		{
 			// Entering TwoUp with cameras present takes the first syncable camera without a video
-			// selection as the right view. First throws if every syncable camera already has video
-			// selected.
+			// selection as the right view. When every syncable camera already has video selected,
+			// the right view is left as it is.
 			var whenLeaveTwoUpModeSelectFirstSyncableStream =
 				cameraStream
 					.CombineLatest(
@@ -354,7 +354,8 @@ namespace SyriRio.UI.Playback
 					.Where(x => x.mode == PlaybackMode.TwoUp
 					            && x.syncable.Any()
 					            && x.streams.Any())
-					.Select(x => x.syncable.First(stream => !stream.IsVideoSelected))
+					.Select(x => x.syncable.FirstOrDefault(stream => !stream.IsVideoSelected))
+					.Where(x => x != null)
 					.Select(x => RightVideoSelection.From(x.Stream))
 					.Do(x => this.Log().Trace($"[Producing] [RightVideoSelection]-[EnteringTwoUp] = {x}"));
 

@@ -50,8 +50,8 @@ namespace SyriRio.UI.Playback
                 d(recordedEventService.MainEvent.ApplyUiSchedulers().ToPropertyEx(this, x => x.RecordedEvent));
                 d(isOnline.Invert().ApplyUiSchedulers().ToPropertyEx(this, x => x.IsOffline));
                 // The size is recomputed for each new event and shows "N/A" until the first result
-                // arrives.
-                d(this.WhenAnyValue(x => x.RecordedEvent).SelectMany(async x => await GetEventFileSize(x)).ApplyUiSchedulers().ToPropertyEx(this, x => x.TotalFileSize, initialValue: "N/A"));
+                // arrives. Switch drops the result for an earlier event that arrives late.
+                d(this.WhenAnyValue(x => x.RecordedEvent).Select(x => Observable.FromAsync(() => GetEventFileSize(x))).Switch().ApplyUiSchedulers().ToPropertyEx(this, x => x.TotalFileSize, initialValue: "N/A"));
                 d(this.WhenAnyValue(x => x.RecordedEvent).Select(@event => @event != null && @event.SecondaryTags.Any()).ToPropertyEx(this, vm => vm.HasSecondaryTags));
                 d(this.WhenAnyValue(x => x.RecordedEvent).Select(@event => @event?.Category ?? EventCategory.Uncategorized).ApplyUiSchedulers().ToPropertyEx(this, x => x.CategoryName, initialValue: EventCategory.Uncategorized));
                 d(this.WhenAnyValue(x => x.RecordedEvent).Select(@event => @event?.Officer.Name ?? OfficerName.Empty).ApplyUiSchedulers().ToPropertyEx(this, x => x.OfficerName, initialValue: OfficerName.Empty));
@@ -60,7 +60,7 @@ namespace SyriRio.UI.Playback
                 d(this.WhenAnyValue(x => x.RecordedEvent).Select(@event => @event?.Officer.BadgeNumber ?? SyriRio.Elx.BadgeNumber.Empty).Select(x => x.ToDisplay()).ApplyUiSchedulers().ToPropertyEx(this, x => x.BadgeNumber, initialValue: "N/A"));
                 d(this.WhenAnyValue(x => x.RecordedEvent).Select(@event => @event?.DeviceId ?? DeviceId.Empty).ApplyUiSchedulers().ToPropertyEx(this, x => x.DeviceName, initialValue: DeviceId.Empty));
                 d(this.WhenAnyValue(x => x.RecordedEvent).Select(x => x?.StartTime.ToLocalDateTimeString() ?? "N/A").ApplyUiSchedulers().ToPropertyEx(this, x => x.StartTime, initialValue: "N/A"));
-                d(this.WhenAnyValue(x => x.RecordedEvent).Select(@event => @event?.DvrDeviceType).ApplyUiSchedulers().ToPropertyEx(this, x => x.DvrDeviceType, initialValue: DvrDeviceType.Default));
+                d(this.WhenAnyValue(x => x.RecordedEvent).Select(@event => @event?.DvrDeviceType ?? DvrDeviceType.Default).ApplyUiSchedulers().ToPropertyEx(this, x => x.DvrDeviceType, initialValue: DvrDeviceType.Default));
                 d(this.WhenAnyValue(x => x.RecordedEvent).Select(@event => @event?.RootPath ?? Option<Uri>.None()).Select(x => x.HasValue ? x.Value.LocalPath : "N/A").ApplyUiSchedulers().ToPropertyEx(this, x => x.RootPath, initialValue: "N/A"));
                 // A split event shows its part and total, for example "2/3". An event that is not
                 // split shows an empty string.
@@ -89,7 +89,7 @@ namespace SyriRio.UI.Playback
             return _fileSystem.Directory.Exists(directory)
                 ? _fileSystem.Directory
                     .GetFiles(directory, "*.*", System.IO.SearchOption.AllDirectories)
-                    .Select(fileName => new System.IO.FileInfo(fileName).Length)
+                    .Select(fileName => _fileSystem.FileInfo.FromFileName(fileName).Length)
                     .Sum()
                     .Bytes()
                     .Humanize("#.##")

@@ -17,7 +17,7 @@ namespace SyriRio.UI.Playback
         /// <returns>The width</returns>
         public int GetWidth(string fileName)
         {
-            var shellObject = ShellObject.FromParsingName(fileName);
+            using var shellObject = ShellObject.FromParsingName(fileName);
             var widthProperty = shellObject.Properties.GetProperty<uint?>("System.Video.FrameWidth");
             // The shell reports no width for some files, so 704 is returned in that case, matching
             // the 704x480 default pair with GetHeight.
@@ -31,7 +31,7 @@ namespace SyriRio.UI.Playback
         /// <returns>The height</returns>
         public int GetHeight(string fileName)
         {
-            var shellObject = ShellObject.FromParsingName(fileName);
+            using var shellObject = ShellObject.FromParsingName(fileName);
             var heightProperty = shellObject.Properties.GetProperty<uint?>("System.Video.FrameHeight");
             // Falls back to 480 when the shell has no frame height, so callers never see zero.
             return heightProperty?.Value != null ? (int)heightProperty.Value.Value : 480;
@@ -47,7 +47,7 @@ namespace SyriRio.UI.Playback
             // Media duration is stored in 100-nanosecond units, the same unit as TimeSpan ticks,
             // so no scaling is needed; 10,000,000 gives 1 second.
             PropertyKey ticks = SystemProperties.System.Media.Duration;
-            var shellObject = ShellObject.FromParsingName(fileName);
+            using var shellObject = ShellObject.FromParsingName(fileName);
             var durationProperty = shellObject.Properties.GetProperty<ulong?>(ticks);
             // A missing duration yields TimeSpan.Zero rather than throwing, so callers must treat
             // zero as unknown length.

@@ -36,7 +36,17 @@ namespace SyriRio.UI.Playback
                     return;
                 }
 
-                this.SaveSnapshot(saveFileDialog.FileName);
+                try
+                {
+                    this.SaveSnapshot(saveFileDialog.FileName);
+                }
+                catch (Exception ex)
+                {
+                    // The view stays open, so another place can be picked.
+                    this.Log().Error(ex, "[Save] Could not save the snapshot to {0}", saveFileDialog.FileName);
+                    return;
+                }
+
                 // Remembered only after a successful save, so a failed save keeps the previous
                 // folder.
                 this.LastSnapshotSavedFolder = fileSystem.FileInfo.FromFileName(saveFileDialog.FileName).DirectoryName;

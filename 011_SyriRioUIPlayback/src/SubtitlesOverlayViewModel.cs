@@ -57,14 +57,15 @@ public class SubtitlesOverlayViewModel : ReactiveObject
 
         // Throttle waits for the selection to stay unchanged for one second before parsing, so
         // rapid stream switches trigger only one fetch. Null or empty selections are dropped, so
-        // VttEntries keeps its last value rather than clearing.
+        // VttEntries keeps its last value rather than clearing. Switch drops a fetch for an
+        // earlier selection that finishes late.
         stateRoleInfo
             .Select(x => x.state.GetStreamSelectionForRole(x.role) as IVideoStreamSelection)
             .DistinctUntilChanged()
             .Throttle(TimeSpan.FromMilliseconds(1000))
             .Where(videoStreamSelection => videoStreamSelection is not null && !videoStreamSelection.IsEmpty())
-            .SelectMany(
-                async videoStreamSelection => await FetchActiveEntries(mediator, videoStreamSelection))
+            .Select(videoStreamSelection => Observable.FromAsync(() => FetchActiveEntries(mediator, videoStreamSelection)))
+            .Switch()
             .ApplyUiSchedulers()
             .ToPropertyEx(this, x => x.VttEntries, Enumerable.Empty<VttEntry>());
 

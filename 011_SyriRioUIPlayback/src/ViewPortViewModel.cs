@@ -115,10 +115,14 @@ namespace SyriRio.UI.Playback
                                                                     _ => CreateViewportImage(),
                                                                     RxApp.TaskpoolScheduler );
 
+      // Concat awaits each update before it starts the next, so updates happen one at a time and in
+      // order. Avoid race conditions in VLC here
       stateChanged
         .ApplyBackgroundSchedulers()
-        .Synchronize() // This makes sure that updates happen one at a time and in order. Avoid race conditions in VLC here
-        .Subscribe( async x => await UpdatePlayerState( x.VideoPlayer, x.VideoPlayerState, x.Role, x.TimelineStream, x.RuntimeInfo ) );
+        .Synchronize()
+        .Select( x => Observable.FromAsync( () => UpdatePlayerState( x.VideoPlayer, x.VideoPlayerState, x.Role, x.TimelineStream, x.RuntimeInfo ) ) )
+        .Concat()
+        .Subscribe( _ => { }, ex => this.Log().Error( ex, "[{0}] [UpdatePlayerState] Failed to update the player", Role ) );
 
       stateChanged.Select( x => x.RuntimeInfo.CreateIntervalMessage() )
                   .ApplyUiSchedulers()

@@ -12,12 +12,13 @@ namespace SyriRio.UI.Playback
     public class WeightedPanel : Panel
     {
         /// <summary>
-        /// Default weight 1 gives equal shares; changing a child's weight re-arranges the parent.
+        /// Default weight 1 gives equal shares; changing a child's weight re-measures and re-arranges
+        /// the parent.
         /// </summary>
         public static readonly DependencyProperty WeightProperty          = DependencyProperty.RegisterAttached( "Weight", typeof( double ), typeof( WeightedPanel ),
-                                                                                                                new FrameworkPropertyMetadata( 1.0, FrameworkPropertyMetadataOptions.AffectsParentArrange ) );
+                                                                                                                new FrameworkPropertyMetadata( 1.0, FrameworkPropertyMetadataOptions.AffectsParentMeasure | FrameworkPropertyMetadataOptions.AffectsParentArrange ) );
         public static readonly DependencyProperty OrientationProperty     = DependencyProperty.Register( "Orientation", typeof( Orientation ), typeof( WeightedPanel ),
-                                                                                                         new PropertyMetadata( Orientation.Vertical ) );
+                                                                                                         new FrameworkPropertyMetadata( Orientation.Vertical, FrameworkPropertyMetadataOptions.AffectsMeasure ) );
 
         public static void   SetWeight( DependencyObject element, double value ) => element.SetValue( WeightProperty, value );
         public static double GetWeight( DependencyObject element )               => (double)element.GetValue( WeightProperty );
@@ -62,8 +63,13 @@ namespace SyriRio.UI.Playback
             }
 
             // Reports the full available size rather than the children's desired sizes, so the
-            // panel always claims all the space it is offered.
-            return availableSize;
+            // panel always claims all the space it is offered. An infinite length (in a scroll
+            // viewer or stack panel) cannot be claimed, so the children's desired size is reported
+            // for it instead.
+            var sizes  = InternalChildren.OfType<UIElement>().Select( child => child.DesiredSize ).ToList();
+            var desiredWidth  = Orientation == Orientation.Vertical ? sizes.Select( s => s.Width ).DefaultIfEmpty().Max() : sizes.Sum( s => s.Width );
+            var desiredHeight = Orientation == Orientation.Vertical ? sizes.Sum( s => s.Height ) : sizes.Select( s => s.Height ).DefaultIfEmpty().Max();
+            return new Size( double.IsInfinity( x ) ? desiredWidth : availableSize.Width, double.IsInfinity( y ) ? desiredHeight : availableSize.Height );
         }
 
         protected override Size ArrangeOverride( Size finalSize )

@@ -38,9 +38,13 @@ namespace Meta.Vlc
         }
     }
 
-    public class VlcMedia
+    public class VlcMedia : IDisposable
     {
         public void Parse()
+        {
+        }
+
+        public void Dispose()
         {
         }
 

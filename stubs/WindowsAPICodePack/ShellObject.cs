@@ -8,7 +8,7 @@ namespace Microsoft.WindowsAPICodePack.Shell
     using System.Collections.Generic;
     using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 
-    public class ShellObject
+    public class ShellObject : IDisposable
     {
         ShellObject(TagLib.Properties media)
         {
@@ -16,6 +16,11 @@ namespace Microsoft.WindowsAPICodePack.Shell
         }
 
         public ShellProperties Properties { get; }
+
+        // TagLib's file is closed once read, so there is nothing left to release.
+        public void Dispose()
+        {
+        }
 
         public static ShellObject FromParsingName(string parsingName)
         {

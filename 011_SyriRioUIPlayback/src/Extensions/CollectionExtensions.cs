@@ -17,7 +17,7 @@ namespace SyriRio.UI.Playback.Extensions
     internal static bool IsOneOf<T>(this T subject, params T[] items)
     {
       // Uses the default equality of T through Contains.
-      return subject == null || items.Contains(subject);
+      return items.Contains(subject);
     }
 
     /// <summary>
