@@ -334,8 +334,9 @@ namespace SyriRio.ExportPlayer
                          sw.Write(exportFolderPath);
                      }
                 }
-                catch( Exception)
+                catch( Exception ex)
                 {
+                    typeof(AppBootstrapper).Log().Warn(ex, "Could not hand the path to the running instance.");
                 }
             }
 

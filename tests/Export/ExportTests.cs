@@ -43,10 +43,10 @@ namespace SyriRio.Tests.Export
             => _handlers[typeof(IRequestHandler<TRequest, TResponse>)] = handler;
 
         // NotifyOfPath loads on another thread: wait for IsRefreshing to go true, then false.
-        List<RecordedEvent> Load(ExportPlayerRecordedEventService service)
+        List<RecordedEvent> Load(ExportPlayerRecordedEventService service, string folder = "")
         {
             var loaded = service.IsRefreshing.SkipWhile(r => !r).FirstAsync(r => !r).Timeout(TimeSpan.FromSeconds(20)).ToTask();
-            service.NotifyOfPath(_root);
+            service.NotifyOfPath(folder == null ? null : Path.Combine(_root, folder));
             loaded.Wait();
             return service.AllEvents.FirstAsync().Wait().ToList();
         }
@@ -92,6 +92,14 @@ namespace SyriRio.Tests.Export
             service.SelectReid(events[1].Reid).Wait();
             Assert.Equal(new[] { null, events[0], events[1] }, selected);
             Assert.False(service.IsRefreshing.FirstAsync().Wait());
+        }
+
+        [Theory]
+        [InlineData(null)]
+        [InlineData("Missing")]
+        public void A_load_without_a_folder_or_from_a_missing_one_ends_with_no_events(string folder)
+        {
+            Assert.Empty(Load(new ExportPlayerRecordedEventService(_mediator), folder));
         }
 
         [Fact]

@@ -116,6 +116,14 @@ namespace SyriRio.Tests.Playback
         }
 
         [Fact]
+        public void Events_without_cameras_give_the_empty_master_timeline()
+        {
+            var handler = new SyriRio.ExportPlayer.Playback.CreateMasterTimelineHandler(new System.IO.Abstractions.FileSystem(), new ShellObjectWrapper());
+
+            Assert.Same(PlaybackTimeline.Empty, handler.Handle(new CreateMasterTimeline(new[] { EventWith() })));
+        }
+
+        [Fact]
         public void A_sync_stream_without_a_camera_is_refused()
         {
             var sync = new Timeline { Streams = new[] { Sync(Camera(3, ".ts"), (0, 10, 0)) } };

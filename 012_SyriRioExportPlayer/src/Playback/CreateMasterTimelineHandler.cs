@@ -54,6 +54,12 @@ namespace SyriRio.ExportPlayer.Playback
                     timelineData = CreateTimelineFromNonSyncStreams(fileSystem, shellObject, nonSyncStreams, timelineData);
                 }
 
+                // Events without any camera stream give the empty timeline too.
+                if (timelineData == null)
+                {
+                    return PlaybackTimeline.Empty;
+                }
+
                 ShowTimelineDebugOutput(timelineData);
 
                 return timelineData.ToPlaybackTimeline(request.RecordedEvents);

@@ -60,7 +60,8 @@ public class ExportPlayerRecordedEventService : IPlaybackRecordedEventService
 
     public void NotifyOfPath(PathString rootPath)
     {
-        // Loading runs off the calling thread, so NotifyOfPath returns before the events are read.
+        // Loading runs off the calling thread, so NotifyOfPath returns before the events are read. A
+        // failed load is logged and ends the loading state with no events.
         Observable.Start(() =>
         {
             // Selection and list are reset before loading, so listeners see the old event dropped
@@ -71,7 +72,11 @@ public class ExportPlayerRecordedEventService : IPlaybackRecordedEventService
 
             this.Log().Debug($"[NotifyOfPath] Loading recorded events from {rootPath} @ {DateTimeOffset.Now:HH:mm:ss.f}.");
 
-            if (rootPath == null) return;
+            if (rootPath == null)
+            {
+                _isRefreshing.OnNext(false);
+                return;
+            }
 
             var events = _mediator.Send(new RetrieveRecordedEventsRequest((string) rootPath)).ToList();
 
@@ -79,6 +84,10 @@ public class ExportPlayerRecordedEventService : IPlaybackRecordedEventService
             // the full list is published.
             _mainEvent.OnNext(events.FirstOrDefault());
             _allEvents.OnNext(events);
+            _isRefreshing.OnNext(false);
+        }).Subscribe(_ => { }, ex =>
+        {
+            this.Log().Error(ex, "[NotifyOfPath] Could not load the recorded events from {0}", rootPath);
             _isRefreshing.OnNext(false);
         });
     }

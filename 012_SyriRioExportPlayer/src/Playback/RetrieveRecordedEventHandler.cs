@@ -209,7 +209,7 @@ namespace SyriRio.ExportPlayer.Playback
             }
 
             // The location is passed through ToHttpEncodeString before libVLC sees it.
-            var media = Vlc.CreateMediaFromLocation(videoFileUri.Value.ToHttpEncodeString());
+            using var media = Vlc.CreateMediaFromLocation(videoFileUri.Value.ToHttpEncodeString());
             media.Parse();
 
             return media.GetTracks().Any(x => x is SubtitleTrack);
