@@ -85,10 +85,9 @@ namespace SyriRio.ExportPlayer.Playback
                 .ApplyUiSchedulers()
                 .ToPropertyEx(this, x => x.StartTime, "N/A");
 
-            // A null event yields a null DvrDeviceType here; DvrDeviceType.Default applies only
-            // before the first value arrives.
+            // A null event falls back to DvrDeviceType.Default, as before the first value arrives.
             this.WhenAnyValue(x => x.RecordedEvent)
-                .Select(x => x?.DvrDeviceType)
+                .Select(x => x?.DvrDeviceType ?? DvrDeviceType.Default)
                 .ApplyUiSchedulers()
                 .ToPropertyEx(this, x => x.DvrDeviceType, DvrDeviceType.Default);
 
