@@ -16,7 +16,7 @@ namespace SyriRio.Elx.Subtitles
 		/// <summary>
 		/// Characters taken out of GPS text so they cannot break the quoted JSON value.
 		/// </summary>
-		private static readonly char[] BadCharacter = new[] {(char)0x40, (char)0x22, (char)0x27 };
+		private static readonly char[] BadCharacter = new[] { '@', '"', '\'' };
 		private string _speedUnit;
 
 		unsafe void IVoxMetadata.ParseHeader(byte* buffer, FrameContent content)
@@ -65,20 +65,20 @@ namespace SyriRio.Elx.Subtitles
 
 			// The date string has a length byte at offset 52 or 50; both are tried, and the first
 			// that parses as a date wins.
-			int[] prevMorLen = { 52, 50 };
+			int[] specificEventTimeOffsets = { 52, 50 };
 			// Byte 30 gives how far the variable-length fields go, counted from offset 30.
 			byte dataLen = buffer[30];
-			byte* pCurr = buffer + 30;
+			byte* pDataStart = buffer + 30;
 			// A hidden date is stepped over like the other fields, from its length byte at offset 52.
-			byte* pStart = buffer + prevMorLen[0] + 1 + buffer[prevMorLen[0]];
+			byte* pStart = buffer + specificEventTimeOffsets[0] + 1 + buffer[specificEventTimeOffsets[0]];
 			if (DisplayInfo.IsDisplayBitSet(visibility, DisplayInfo.SHOW_TIME))
 			{
 				bool found = false;
 				byte size;
-				for (int i = 0; i < prevMorLen.Length; ++i)
+				for (int i = 0; i < specificEventTimeOffsets.Length; ++i)
 				{
-					pStart = buffer + prevMorLen[i];
-					if (pStart - pCurr < dataLen)
+					pStart = buffer + specificEventTimeOffsets[i];
+					if (pStart - pDataStart < dataLen)
 					{
 						size = *pStart++;
 						found = EventDateTimeScout(pStart, size, out string eventDateTime);
@@ -97,7 +97,7 @@ namespace SyriRio.Elx.Subtitles
 				}
 			}
 
-			if (pStart - pCurr < dataLen)
+			if (pStart - pDataStart < dataLen)
 			{
 				// Each field is a length byte then that many ASCII bytes; the pointer moves past
 				// hidden fields too, keeping the later fields aligned.
@@ -109,7 +109,7 @@ namespace SyriRio.Elx.Subtitles
 				pStart = pStart + size; // point to next variable length data
 			}
 
-			if (pStart - pCurr < dataLen)
+			if (pStart - pDataStart < dataLen)
 			{
 				int size = *pStart++;
 				if (DisplayInfo.IsDisplayBitSet(visibility, DisplayInfo.SHOW_OFFICER))
@@ -119,7 +119,7 @@ namespace SyriRio.Elx.Subtitles
 				pStart = pStart + size; // point to next variable length data
 			}
 
-			if (pStart - pCurr < dataLen)
+			if (pStart - pDataStart < dataLen)
 			{
 				int size = *pStart++;
 				if (DisplayInfo.IsDisplayBitSet(visibility, DisplayInfo.SHOW_VEHICLE))
@@ -133,7 +133,7 @@ namespace SyriRio.Elx.Subtitles
 				pStart = pStart + size; // point to next variable length data
 			}
 
-			if (pStart - pCurr < dataLen)
+			if (pStart - pDataStart < dataLen)
 			{
 				int size = *pStart++;
 				if (DisplayInfo.IsDisplayBitSet(visibility, DisplayInfo.SHOW_DEPARTMENT))
@@ -201,7 +201,7 @@ namespace SyriRio.Elx.Subtitles
 			var found = false;
 			var val = GetVariableLengthString(pStart, dataLen);
 
-			if (DateTime.TryParse(val, out DateTime dt))
+			if (DateTime.TryParse(val, out _))
 			{
 				eventDateTime = val;
 				found = true;
@@ -213,12 +213,12 @@ namespace SyriRio.Elx.Subtitles
         private static unsafe string GetSpeed(byte* p, int offset, bool isMph = true)
         {
 			// Big-endian 16-bit value; above 0x8000 it means no reading and gives an empty string.
-			var mangledValue = ((p[offset] & 0xff) << 8) | (p[offset + 1] & 0xff);
+			var rawValue = ((p[offset] & 0xff) << 8) | (p[offset + 1] & 0xff);
 
-			if (mangledValue > 0x8000)
+			if (rawValue > 0x8000)
 				return string.Empty;
 
-			var value = (double)mangledValue;
+			var value = (double)rawValue;
 			// GPS speed is stored in other units and scaled by 0.115. Example: 500 gives 57.5,
 			// shown as "58".
 			if (offset == DataIndex.GPS_SPEED)
@@ -244,7 +244,7 @@ namespace SyriRio.Elx.Subtitles
 		/// </summary>
 		private static unsafe string GetVariableLengthString(byte* p, int dataLen)
 		{
-			byte[] buffer = new byte[255];
+			byte[] buffer = new byte[byte.MaxValue];
 			System.Runtime.InteropServices.Marshal.Copy(new IntPtr(p), buffer, 0, dataLen);
 			return Encoding.ASCII.GetString(buffer, 0, dataLen);
 		}

@@ -48,8 +48,7 @@ namespace SyriRio.Elx.Subtitles
 			{
 				if (buffer[0] != PacketInfo.TS_SYNC_BYTE)
 				{
-					var pos = source.Position;
-					this.Log().Debug("Invalid packet ID at {0}. Sync byte expected but read: 0x{1:x}", pos, buffer[0]);
+					this.Log().Debug("Invalid packet ID at {0}. Sync byte expected but read: 0x{1:x}", source.Position, buffer[0]);
 
 					if (ReacquireSyncByte(source))
 					{
@@ -82,9 +81,9 @@ namespace SyriRio.Elx.Subtitles
 						{
 							fixed (byte* b = &buffer[5])
 							{
-								uint skip2 = SkipPesHeader(b + field_length);
-								skip2 += field_length;
-								if (5 + skip2 + 14 <= PacketInfo.TS_PKT_SIZE)
+								uint skip = SkipPesHeader(b + field_length);
+								skip += field_length;
+								if (5 + skip + 14 <= PacketInfo.TS_PKT_SIZE)
 								{
 									this._videoTimeOrigin = GetPts(b + field_length);
 
@@ -233,7 +232,7 @@ namespace SyriRio.Elx.Subtitles
 		{
 			if (IsSet(buffer[3], 0x30)) /* adaptive_field_control - adaptive TS header with payload */
 			{
-				uint skip2;
+				uint skip;
 				byte field_length = buffer[4];
 				// 19 bytes covers the adaptation field and a PES header in the rest of the packet;
 				// a shorter space drops the packet.
@@ -243,10 +242,10 @@ namespace SyriRio.Elx.Subtitles
 				}
 				fixed (byte* b = &buffer[5])
 				{
-					skip2 = SkipPesHeader(b + field_length);
-					skip2 += field_length;
+					skip = SkipPesHeader(b + field_length);
+					skip += field_length;
 
-					if (IsSet(buffer[1], 0x40) || skip2 >= 183) /* payload_unit_start_indicator */
+					if (IsSet(buffer[1], 0x40) || skip >= 183) /* payload_unit_start_indicator */
 					{
 						ParsePesHeader(b + field_length);
 					}
@@ -263,7 +262,7 @@ namespace SyriRio.Elx.Subtitles
 				((buffer[3] & 0x30) == 0x10)
 				&& IsSet(buffer[1], 0x40)) /* payload_unit_start_indicator */
 			{
-				uint skip2;
+				uint skip;
 				fixed (byte* b = &buffer[4])
 				{
 					if (IsSet(buffer[1], 0x40))
@@ -271,13 +270,13 @@ namespace SyriRio.Elx.Subtitles
 						ParsePesHeader(b);
 					}
 
-					skip2 = SkipPesHeader(b);
+					skip = SkipPesHeader(b);
 
 					// 0xb8 is 184, the payload size after the 4-byte TS header; a skip that large
 					// leaves no metadata.
-					if (skip2 >= 0xb8)
+					if (skip >= 0xb8)
 					{
-						this.Log().Warn("Skip value is too high: {0}", skip2);
+						this.Log().Warn("Skip value is too high: {0}", skip);
 						return;
 					}
 
@@ -292,7 +291,7 @@ namespace SyriRio.Elx.Subtitles
 					// Zero-filled past the copied payload so offset reads beyond this packet give
 					// zeros and stay inside the buffer.
 					byte[] metadata = new byte[MetadataBufferSize];
-					Buffer.BlockCopy(buffer, 4 + (int)skip2, metadata, 0, PacketInfo.TS_PKT_SIZE - 4 - (int)skip2);
+					Buffer.BlockCopy(buffer, 4 + (int)skip, metadata, 0, PacketInfo.TS_PKT_SIZE - 4 - (int)skip);
 					fixed (byte* m = metadata)
 					{
 						this.VoxMetadata.ParseHeader(m, content);
@@ -302,22 +301,20 @@ namespace SyriRio.Elx.Subtitles
 
 					// The first parsed packet fixes the tick that counts as time zero.
 					if (systemTick == 0)
-						this._startTick = (long)content.SystemTick;
+						this._startTick = content.SystemTick;
 
 					// This uses the tick from before the parse, so a cue ends two ticks after the
 					// previous packet's tick: one tick after its own when packets come every tick.
-					long tmpTick = (long)systemTick + 1 - this._startTick;
-					if (modified && tmpTick > 0)
+					long elapsedTicks = (long)systemTick + 1 - this._startTick;
+					if (modified && elapsedTicks > 0)
 					{
-						// Each tick counts 500 ms. Example: tmpTick 3 gives To = 2000 ms; the next
+						// Each tick counts 500 ms. Example: elapsedTicks 3 gives To = 2000 ms; the next
 						// cue starts there.
-						content.To = TimeSpan.FromMilliseconds((tmpTick * 500) + 500);
+						content.To = TimeSpan.FromMilliseconds((elapsedTicks * 500) + 500);
 						
 
 						var generator = new FrameGenerator();
-						string val = Matroskatize(generator.TransformText(content));
-
-						dest.Write(val);
+						dest.Write(Matroskatize(generator.TransformText(content)));
 
 						content.FrameNumber++;
 

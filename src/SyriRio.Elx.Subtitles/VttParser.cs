@@ -12,9 +12,9 @@ namespace SyriRio.Elx.Subtitles
                 throw new ArgumentNullException("entryCallback", "Must provide a callback");
 
             // Parse never stops early, so the wrapper always returns true.
-            InternalParse(fileName, (s1, s2) =>
+            InternalParse(fileName, (timeframe, body) =>
             {
-                entryCallback.Invoke(s1, s2);
+                entryCallback.Invoke(timeframe, body);
                 return true;
             });
         }
@@ -33,14 +33,14 @@ namespace SyriRio.Elx.Subtitles
 			}
 			to = to.Subtract(offset);
 
-            InternalParse(fileName, (s1, s2) =>
+            InternalParse(fileName, (timeframe, body) =>
             {
                 // Only the start time is compared; the line must parse as a TimeSpan or this
                 // throws.
-                var time = TimeSpan.Parse(s1.Split(new string[] { " --> " }, StringSplitOptions.RemoveEmptyEntries)[0]);
+                var time = TimeSpan.Parse(timeframe.Split(new string[] { " --> " }, StringSplitOptions.RemoveEmptyEntries)[0]);
                 if (time >= from && time < to)
                 {
-                    entryCallback.Invoke(s1, s2);
+                    entryCallback.Invoke(timeframe, body);
                     return true;
                 }
 
