@@ -206,8 +206,7 @@ namespace SyriRio.Subtitles
             //
             string dateAndTime = GetVariableLengthString(pStart, dataLen);
 
-            DateTime tempDateTime;
-            if (DateTime.TryParse(dateAndTime, tsFileCulture, DateTimeStyles.AssumeLocal, out tempDateTime))
+            if (DateTime.TryParse(dateAndTime, tsFileCulture, DateTimeStyles.AssumeLocal, out _))
             {
                 eventDateTime = dateAndTime;
                 return true;
@@ -236,15 +235,14 @@ namespace SyriRio.Subtitles
                 val = val * 115 / 1000;
             }
 
-            double result = Convert.ToDouble(val);
             if (!isMph)
             {
-                result *= 1.60934;
+                val *= 1.60934;
             }
 
             // The "###" format rounds to a whole number, and a value of zero formats as an empty
             // string.
-            return result.ToString("###");
+            return val.ToString("###");
         }
 
         /// <summary>
@@ -255,8 +253,7 @@ namespace SyriRio.Subtitles
         {
             string[] pieces = GetVariableLengthString(p, dataLen).Split(BadCharacter, StringSplitOptions.RemoveEmptyEntries);
 
-            string gps = string.Join(string.Empty, pieces);
-            return gps;
+            return string.Join(string.Empty, pieces);
         }
 
         /// <summary>
@@ -265,10 +262,9 @@ namespace SyriRio.Subtitles
         /// </summary>
         private static unsafe string GetVariableLengthString(byte* p, int dataLen)
         {
-            byte[] s = new byte[255];
-            Marshal.Copy((IntPtr)p, s, 0, dataLen);
-            string gps = Encoding.ASCII.GetString(s, 0, dataLen);
-            return gps;
+            byte[] buffer = new byte[byte.MaxValue];
+            Marshal.Copy((IntPtr)p, buffer, 0, dataLen);
+            return Encoding.ASCII.GetString(buffer, 0, dataLen);
         }
     }
 }

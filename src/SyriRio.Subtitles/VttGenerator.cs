@@ -199,8 +199,8 @@ namespace SyriRio.Subtitles
 
             if (pts_dts_flags == 2) // PTS only
             {
-                var pts_1 = GetPts(buffer);
-                data.AppendFormat("PTS: {0}", pts_1);
+                var pts = GetPts(buffer);
+                data.AppendFormat("PTS: {0}", pts);
             }
             else if (pts_dts_flags == 3) // PTS & DTS
             {
@@ -301,8 +301,7 @@ namespace SyriRio.Subtitles
                     // previous packet's tick: one tick after its own when packets come every tick.
                     content.To = TimeSpan.FromMilliseconds(last * 500 + 500);
                     var generator = new FrameGenerator();
-                    string gen = Matroskatize(generator.TransformText(content));
-                    dest.Write(gen);
+                    dest.Write(Matroskatize(generator.TransformText(content)));
 
                     content.FrameNumber++;
                     // Cues are back to back: each one starts where the previous one ended.
@@ -352,10 +351,10 @@ namespace SyriRio.Subtitles
 
         private static unsafe uint SkipPesHeader(byte* buffer)
         {
-            var firstFour = buffer[0] << 16 | buffer[1] << 8 | buffer[2];
+            var startCode = buffer[0] << 16 | buffer[1] << 8 | buffer[2];
             // Expects the 00 00 01 start-code prefix; anything else means there is no PES header
             // to skip.
-            if (firstFour != 0x01)
+            if (startCode != 0x01)
             {
                 return 0;
             }
