@@ -3,10 +3,9 @@ namespace SyriRio.Subtitles
     internal class PacketInfo
     {
         /// <summary>
-        /// 188 bytes, the fixed transport stream packet size, which has the same value as the PSM
-        /// stream id above.
+        /// 188 bytes, the fixed transport stream packet size.
         /// </summary>
-        public const byte TS_PKT_SIZE = 0xbc;
+        public const byte TS_PKT_SIZE = 188;
         public const byte TS_SYNC_BYTE = 0x47;
 
         // PIDS
