@@ -26,7 +26,7 @@ namespace SyriRio.Dvr
             var xmlSerializer = GetSerializerFor(o.GetType());
             // FileMode.Create truncates any existing file, so a shorter object leaves no stale
             // bytes behind.
-            using (var stream = _fileSystem.File.Open((string) path, FileMode.Create, FileAccess.Write))
+            using (var stream = _fileSystem.File.Open(path, FileMode.Create, FileAccess.Write))
             {
                 xmlSerializer.Serialize(stream, o);
             }
@@ -61,10 +61,10 @@ namespace SyriRio.Dvr
         /// <summary>
         /// Text readers get no null trimming, unlike the stream and file overloads.
         /// </summary>
-        public T Deserialize<T>(TextReader stringReader)
+        public T Deserialize<T>(TextReader textReader)
         {
             var xmlSerializer = GetSerializerFor<T>();
-            return (T) xmlSerializer.Deserialize(stringReader);
+            return (T) xmlSerializer.Deserialize(textReader);
         }
 
         /// <summary>
