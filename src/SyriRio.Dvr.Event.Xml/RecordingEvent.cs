@@ -270,17 +270,17 @@ namespace SyriRio.Dvr.Event.Xml
         /// </summary>
         internal DateTime GetRecordingStop(DateTime start, DateTime stop)
         {
-            var Y2K = new DateTime(2005, 10, 1);
+            var cutoff = new DateTime(2005, 10, 1);
 
             // To support legacy data stop-time where StopTick parsing is not reliable
-            if (stop > Y2K)
+            if (stop > cutoff)
                 return stop;
 
             // To handle StopTick returning 0 for legacy data
             // Assumes half-second ticks
-            long midTick = StopTick + 1 - StartTick >> 1;
+            long seconds = StopTick + 1 - StartTick >> 1;
 
-            return start.AddSeconds(midTick);
+            return start.AddSeconds(seconds);
         }
     }
 
@@ -434,12 +434,12 @@ namespace SyriRio.Dvr.Event.Xml
         public TimeSpan GetDuration()
         {
             // Assumes half-second ticks
-            var duration = Files.Select(file => file.Name).Select(StringExtensions.ParseTicks).Sum( videoTicks => videoTicks.StopTick - videoTicks.StartTick );
+            var ticks = Files.Select(file => file.Name).Select(StringExtensions.ParseTicks).Sum( videoTicks => videoTicks.StopTick - videoTicks.StartTick );
 
             // Integer division, so a total of 7 ticks gives 3 seconds.
-            var ticks = duration / 2;  
+            var seconds = ticks / 2;  
 
-            return TimeSpan.FromSeconds(ticks);
+            return TimeSpan.FromSeconds(seconds);
         }
     }
 
