@@ -12,9 +12,9 @@ namespace SyriRio.Subtitles.Parse
                 throw new ArgumentNullException(nameof(entryCallback), @"Must provide a callback");
             }
 
-            InternalParse(source, (s1, s2) =>
+            InternalParse(source, (timeframe, body) =>
             {
-                entryCallback(s1, s2);
+                entryCallback(timeframe, body);
                 return true;
             });
         }
@@ -36,16 +36,16 @@ namespace SyriRio.Subtitles.Parse
 
             to = to.Subtract(offset);
 
-            InternalParse(source, (s1, s2) =>
+            InternalParse(source, (timeframe, body) =>
             {
-                var timeframe = s1.Split(new[] { " --> " }, System.StringSplitOptions.RemoveEmptyEntries);
-                var currTime = System.TimeSpan.Parse(timeframe[0]);
+                var fromTo = timeframe.Split(new[] { " --> " }, System.StringSplitOptions.RemoveEmptyEntries);
+                var currTime = System.TimeSpan.Parse(fromTo[0]);
 
                 // Only a cue's start time is compared, so a cue that begins inside the window is
                 // passed on even if it ends after it.
                 if (currTime >= from && currTime < to)
                 {
-                    entryCallback(s1, s2);
+                    entryCallback(timeframe, body);
                     return true;
                 }
 
