@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
@@ -23,13 +22,8 @@ namespace SyriRio.Sync.TimelineCreation
             if ( !syncData.Any() )
                 return timeline;
 
-            // A fixed en-US culture makes any text dates parse the same on every machine.
-            timeline.Start = Convert.ToDateTime(
-                syncData.Min( d => d.Start ),
-                cultureInfo );
-            timeline.Stop = Convert.ToDateTime(
-                syncData.Max( d => d.Stop ),
-                cultureInfo );
+            timeline.Start = syncData.Min( d => d.Start );
+            timeline.Stop = syncData.Max( d => d.Stop );
             // Select is lazy, so interval lists are rebuilt each time Streams is enumerated.
             timeline.Streams = syncData.Select( DetermineIntervals );
             return timeline;
@@ -47,18 +41,14 @@ namespace SyriRio.Sync.TimelineCreation
             if ( !timeline.Streams.Any() )
                 return timeline;
 
-            timeline.Start = Convert.ToDateTime(
-                timeline.Streams
-                    .SelectMany( s => s.Intervals )
-                    .ToArray()
-                    .Min( i => i.Start ),
-                cultureInfo );
-            timeline.Stop = Convert.ToDateTime(
-                timeline.Streams
-                    .SelectMany( s => s.Intervals )
-                    .ToArray()
-                    .Max( i => i.Stop ),
-                cultureInfo );
+            timeline.Start = timeline.Streams
+                .SelectMany( s => s.Intervals )
+                .ToArray()
+                .Min( i => i.Start );
+            timeline.Stop = timeline.Streams
+                .SelectMany( s => s.Intervals )
+                .ToArray()
+                .Max( i => i.Stop );
             return timeline;
         }
 
@@ -114,8 +104,5 @@ namespace SyriRio.Sync.TimelineCreation
                 Intervals = data.Intervals.ToList()
             };
         }
-
-        private static readonly CultureInfo cultureInfo
-            = new CultureInfo( "en-US" );
     }
 }
