@@ -32,10 +32,10 @@ namespace SyriRio.SyncPlayback
                 _syncData.Intervals.Add(_currentInterval);
                 // Worked example: a previous offset of 0 and an interval of 10:00:00 to 10:00:30
                 // gives the next interval an Offset of 30 seconds.
-                TimeSpan interval = _currentInterval.Offset.Add(_currentInterval.Stop - _currentInterval.Start);
+                TimeSpan offset = _currentInterval.Offset.Add(_currentInterval.Stop - _currentInterval.Start);
                 _currentInterval = new StreamInterval()
                 {
-                    Offset = interval,
+                    Offset = offset,
                     Start = timeStamp,
                 };
             }

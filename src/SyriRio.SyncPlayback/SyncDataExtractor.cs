@@ -108,8 +108,8 @@ namespace SyriRio.SyncPlayback
         {
             // The PID is the low 5 bits of byte 1 plus byte 2. 0x41 0x01 gives 0x101, and 0x40 in
             // byte 1 is the payload unit start flag.
-            int threeBytes = (((buffer[1] & 0x1F) << 8) | (buffer[2] & 0xFF));
-            if ((threeBytes) != Constants.VID_PID) // Bytes 1-3
+            int pid = (((buffer[1] & 0x1F) << 8) | (buffer[2] & 0xFF));
+            if (pid != Constants.VID_PID) // Bytes 1-3
             {
                 return false;
             }
