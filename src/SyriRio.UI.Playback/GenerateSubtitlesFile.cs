@@ -29,20 +29,20 @@ namespace SyriRio.UI.Playback {
 
                 // An existing vtt file is reused as is, so a file beside the video is never
                 // regenerated or checked for staleness.
-                if (!fileSystem.File.Exists((string)dest)) {
+                if (!fileSystem.File.Exists(dest)) {
                     this.Log().Info("Did not find existing vtt file. Generating a new one.");
 
                     string vttData;
-                    using (var stream = fileSystem.File.OpenRead((string)sourcePath))
+                    using (var stream = fileSystem.File.OpenRead(sourcePath))
                         vttData = generator.GenerateVttStringFrom(stream);
 
                     // OpenWrite does not truncate, so this only writes over the start of a file;
                     // here the file is new because of the existence check above.
-                    using (var writer = new System.IO.StreamWriter(fileSystem.File.OpenWrite((string)dest)))
+                    using (var writer = new System.IO.StreamWriter(fileSystem.File.OpenWrite(dest)))
                         writer.Write(vttData);
                 }
                 // The returned URI points at the vtt path whether it was found or just created.
-                return new Uri((string)dest, UriKind.Absolute);
+                return new Uri(dest, UriKind.Absolute);
             };
         }
     }

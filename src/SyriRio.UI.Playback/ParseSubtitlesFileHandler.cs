@@ -57,13 +57,13 @@ namespace SyriRio.UI.Playback {
                 var streamFolder = path.GetDirectoryPath();
                 // A missing folder stops the handler before generation, so no file is created in a
                 // folder that is not there.
-                if(!fileSystem.Directory.Exists((string)streamFolder)) {
+                if(!fileSystem.Directory.Exists(streamFolder)) {
                     this.Log().Warn($"Could not find the stream folder where the VTT file would live: {streamFolder}");
                     return noEntriesFound;
                 }
 
                 this.Log().Debug($"Looking for existing vtt file at {path}");
-                if(!fileSystem.File.Exists((string)path)) {
+                if(!fileSystem.File.Exists(path)) {
                     if(!message.VideoPath.HasValue) {
                         this.Log()
                             .Warn($"No vtt file was found at {path} and the video path was empty. Subtitles will not be available.");
@@ -78,7 +78,7 @@ namespace SyriRio.UI.Playback {
                 }
 
                 this.Log().Debug("Parsing vtt file");
-                var entries = generator.Create((string)path).AsEnumerable();
+                var entries = generator.Create(path).AsEnumerable();
                 // Count() enumerates the entries; if Create returns a lazy sequence, this may
                 // parse it a second time.
                 this.Log().Debug($"Found {entries.Count()} entries in the vtt file");

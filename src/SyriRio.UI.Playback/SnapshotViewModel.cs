@@ -52,7 +52,7 @@ namespace SyriRio.UI.Playback
                 this.LastSnapshotSavedFolder = fileSystem.FileInfo.FromFileName(saveFileDialog.FileName).DirectoryName;
 
                 // Close the view
-                ((ReactiveCommand<object>)this.Close).Execute(null);
+                this.Close.Execute(null);
             });
         }
 
