@@ -11,7 +11,7 @@ namespace SyriRio.UI.Playback
     {
         private TimerEventHandler handler;
         private const int TIME_PERIODIC = 1;
-        private const int EVENT_TYPE = 1; // TIME_PERIODIC;
+        private const int EVENT_TYPE = TIME_PERIODIC;
         private int timerID;
 
         [DllImport("winmm.dll")]
