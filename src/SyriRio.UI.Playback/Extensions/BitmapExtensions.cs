@@ -38,8 +38,7 @@ namespace SyriRio.UI.Playback.Extensions
       /// </summary>
       public static Bitmap ToBitmap(this FrameworkElement frameworkElement)
       {
-        var bitmap = BitmapFromFrameworkElement(frameworkElement);
-        return bitmap;
+        return BitmapFromFrameworkElement(frameworkElement);
       }
 
       /// <summary>
