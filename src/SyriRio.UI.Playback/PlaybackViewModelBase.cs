@@ -219,9 +219,9 @@ namespace SyriRio.UI.Playback
 						       // than emitted.
 						       var leftAndRightNotEqual = x.mode == PlaybackMode.TwoUp && x.left.StreamId != x.right.StreamId;
 						       // Outside TwoUp every complete combination is passed on.
-						       var never = x.mode != PlaybackMode.TwoUp;
+						       var notTwoUp = x.mode != PlaybackMode.TwoUp;
 
-						       if (leftAndRightNotEqual || never)
+						       if (leftAndRightNotEqual || notTwoUp)
 						       {
 							       obs.OnNext(new SelectedStreams(x.left, x.right, x.audio));
 						       }
@@ -340,7 +340,7 @@ namespace SyriRio.UI.Playback
 			// Entering TwoUp with cameras present takes the first syncable camera without a video
 			// selection as the right view. When every syncable camera already has video selected,
 			// the right view is left as it is.
-			var whenLeaveTwoUpModeSelectFirstSyncableStream =
+			var whenEnterTwoUpModeSelectFirstSyncableStream =
 				cameraStream
 					.CombineLatest(
 						currentPlaybackMode,
@@ -386,7 +386,7 @@ namespace SyriRio.UI.Playback
 					.Merge(
 						whenUserEntersOneUpOrSingleModeEmitEmpty,
 						whenUserSelectsRightSyncableStreamEmmitRightVideoSelection,
-						whenLeaveTwoUpModeSelectFirstSyncableStream)
+						whenEnterTwoUpModeSelectFirstSyncableStream)
 					.StartWith(RightVideoSelection.Empty)
 					.DistinctUntilChanged()
 				    .Do(x => this.Log().Trace($"[Producing] [RightVideoSelection] = [{x}]"))
@@ -399,7 +399,7 @@ namespace SyriRio.UI.Playback
 		{
 			// Any camera set change selects the first camera as the left view, or Empty for an
 			// empty set.
-			var whenStreamsChangesInOpenSpace =
+			var whenCameraSetChanges =
 				cameraStream
 					.Select(set => set.Any()
 						? LeftVideoSelection.From(set.First().Stream)
@@ -441,7 +441,7 @@ namespace SyriRio.UI.Playback
 					.Merge(
 						whenStreamsVideoSelectionChangesInOneUpOrSingle,
 						whenStreamsVideoSelectionChangesInTwoUp,
-						whenStreamsChangesInOpenSpace)
+						whenCameraSetChanges)
 					.StartWith(LeftVideoSelection.Empty)
 					.DistinctUntilChanged()
 				    .Do(x => this.Log().Trace($"[Producing] [LeftVideoSelection] = [{x}]"))
