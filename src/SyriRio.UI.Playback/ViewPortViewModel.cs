@@ -137,7 +137,7 @@ namespace SyriRio.UI.Playback
 
                    return isPlaybackInterval;
                  } )
-        .CombineLatest( this.WhenAnyValue( x => x.NextIntervalInTime ).Select( x => !string.IsNullOrEmpty( x ) ), ( timeNotEmpty, messageNotEmpty ) => timeNotEmpty && messageNotEmpty )
+        .CombineLatest( this.WhenAnyValue( x => x.NextIntervalInTime ).Select( x => !string.IsNullOrEmpty( x ) ), ( isPlaybackInterval, messageNotEmpty ) => isPlaybackInterval && messageNotEmpty )
         .ApplyUiSchedulers()
         .ToPropertyEx( this, x => x.ShouldShowNextIntervalMessage );
 
@@ -225,8 +225,8 @@ namespace SyriRio.UI.Playback
     private void TryEnableSubtitles( IObservableVideoPlayer vlcPlayer, PlaybackState playbackState, IStreamSelection requestedMedia )
     {
       // Subtitle state is only pushed for SSA subtitle selections.
-      var isVideoFile = requestedMedia.GetSubtitleType() == SubtitleType.Ssa;
-      if ( isVideoFile )
+      var isSsaSubtitle = requestedMedia.GetSubtitleType() == SubtitleType.Ssa;
+      if ( isSsaSubtitle )
         vlcPlayer.SetSubtitleState( playbackState.Subtitles );
     }
 
@@ -259,13 +259,13 @@ namespace SyriRio.UI.Playback
       var currentState         = await vlcPlayer.StateChangedStream.FirstAsync();
       // This is true while the player is in any state other than None, Stopped or Stopping. So
       // StopAsync is only sent to a player that is still active.
-      var videoPlayerIsStopped = currentState.IsNoneOf( ObservableVideoPlayerMediaState.None, ObservableVideoPlayerMediaState.Stopped, ObservableVideoPlayerMediaState.Stopping );
+      var videoPlayerIsActive  = currentState.IsNoneOf( ObservableVideoPlayerMediaState.None, ObservableVideoPlayerMediaState.Stopped, ObservableVideoPlayerMediaState.Stopping );
       var videoPlayerStateIsStopped = playbackState.MediaPlaybackState == MediaPlaybackState.Stopped;
       // An empty stream selection counts as a stop request, whatever the requested playback mode
       // is.
       var shouldStop = requestedMedia.IsEmpty() || videoPlayerStateIsStopped;
 
-      if ( shouldStop && videoPlayerIsStopped )
+      if ( shouldStop && videoPlayerIsActive )
       {
         this.Log().Debug( $"[{Role}] [ShouldStop] [StopAsync]" );
         await vlcPlayer.StopAsync();
