@@ -39,14 +39,14 @@ namespace SyriRio.UI.Playback
 
             this.WhenActivated(d =>
             {
-                var hasReid = this.WhenAnyValue(x => x.RecordedEvent).Select(x => x?.Reid ?? SyriRio.Elx.Reid.Empty).Select(x => x.IsEmpty).DistinctUntilChanged();
+                var isReidEmpty = this.WhenAnyValue(x => x.RecordedEvent).Select(x => x?.Reid ?? SyriRio.Elx.Reid.Empty).Select(x => x.IsEmpty).DistinctUntilChanged();
                 var isRefreshing = recordedEventService.IsRefreshing.DistinctUntilChanged();
 
                 // IsBusy starts true and stays true until both sources have produced a value,
                 // because CombineLatest waits for each. After that, the event counts as busy while
                 // its Reid is empty (which includes having no event) or while the service is
                 // refreshing.
-                d(hasReid.CombineLatest(isRefreshing, (reid, refreshing) => new { reid, refreshing }).Select(x => x.reid || x.refreshing).ApplyUiSchedulers().StartWith(true).ToPropertyEx(this, x => x.IsBusy));
+                d(isReidEmpty.CombineLatest(isRefreshing, (reidEmpty, refreshing) => new { reidEmpty, refreshing }).Select(x => x.reidEmpty || x.refreshing).ApplyUiSchedulers().StartWith(true).ToPropertyEx(this, x => x.IsBusy));
                 d(recordedEventService.MainEvent.ApplyUiSchedulers().ToPropertyEx(this, x => x.RecordedEvent));
                 d(isOnline.Invert().ApplyUiSchedulers().ToPropertyEx(this, x => x.IsOffline));
                 // The size is recomputed for each new event and shows "N/A" until the first result
