@@ -71,10 +71,10 @@ public class SubtitlesOverlayViewModel : ReactiveObject
 
         stateRoleInfo
             .Select(x => x.state.Subtitles)
-            .CombineLatest(this.WhenAnyValue(x => x.VttEntries).Select(x => x.Any()), subtitleType, (subtitles, vttEntriesExist, type) => new { subtitles, state = type, vttEntriesExist })
+            .CombineLatest(this.WhenAnyValue(x => x.VttEntries).Select(x => x.Any()), subtitleType, (subtitles, vttEntriesExist, type) => new { subtitles, type, vttEntriesExist })
             .DistinctUntilChanged()
-            .Do(x => this.Log().Debug($"[Subtitle Overlay View] [Subtitle Type] = {x.state.ToString()}, [State] = {x.subtitles.ToString()}"))
-            .Select(x => x.subtitles == StreamSubtitles.Shown && x.state == Extensions.SubtitleType.Vtt && x.vttEntriesExist)
+            .Do(x => this.Log().Debug($"[Subtitle Overlay View] [Subtitle Type] = {x.type.ToString()}, [State] = {x.subtitles.ToString()}"))
+            .Select(x => x.subtitles == StreamSubtitles.Shown && x.type == Extensions.SubtitleType.Vtt && x.vttEntriesExist)
             .Do(x => this.Log().Info($"[Subtitle Overlay View] [Shown] = {x}"))
             .ApplyUiSchedulers()
             .ToPropertyEx(this, x => x.IsVisible);
