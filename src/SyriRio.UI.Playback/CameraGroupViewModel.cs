@@ -38,10 +38,10 @@ namespace SyriRio.UI.Playback
             // Authorization is fixed for the group's lifetime, so it is a single-value stream;
             // only the online state can toggle the command.
             var authorized = Observable.Return( Authorization == PlaybackAuthorization.Authorized );
-            var recordedEventCache = recordedEvent.IsOnline;
+            var isOnline = recordedEvent.IsOnline;
             // CombineLatest emits only after both streams have produced a value, so the command's
             // enabled state depends on IsOnline emitting at least once.
-            var loadEnabled = authorized.CombineLatest( recordedEventCache, ( access, online ) => access && online ).ApplyUiSchedulers();
+            var loadEnabled = authorized.CombineLatest( isOnline, ( access, online ) => access && online ).ApplyUiSchedulers();
             LoadRecordedEvent = ReactiveCommand.Create( loadEnabled );
         }
 

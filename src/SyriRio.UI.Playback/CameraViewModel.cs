@@ -81,7 +81,7 @@ namespace SyriRio.UI.Playback {
 
             // True when this camera is unselected in a multi-view mode but lacks sync data, which
             // is when the no-sync message applies.
-            var showCabinVideoSelector = this.WhenAnyValue(
+            var noSyncDataForSyncMode = this.WhenAnyValue(
                 x => x.PlaybackMode,
                 x => x.IsVideoSelected,
                 x => x.HasSyncData,
@@ -89,7 +89,7 @@ namespace SyriRio.UI.Playback {
 
             // The message is suppressed while offline or without access, because the offline and
             // no-access messages cover those cases.
-            showNoSyncDataMessage_ = RecordedEvent.IsOnline.CombineLatest(showCabinVideoSelector, (online, sync) => new {online, sync})
+            showNoSyncDataMessage_ = RecordedEvent.IsOnline.CombineLatest(noSyncDataForSyncMode, (online, sync) => new {online, sync})
                 .Select(x => x.sync && x.online && HasAccess)
                 .ApplyUiSchedulers()
                 .ToPropertyEx(this, x => x.ShowNoSyncDataMessage);
