@@ -66,7 +66,7 @@ namespace SyriRio.UI.Playback {
         public static PlaybackTimeline ToPlaybackTimeline(this Timeline timeline, IEnumerable<RecordedEvent> recordedEvents) {
             var eventCameraStreams = recordedEvents
                 .SelectMany(x => x.Cameras)
-                .Select(@event => @event.StreamId);
+                .Select(camera => camera.StreamId);
 
             var streams = timeline.Streams.Select(stream => new {
                                              stream.Intervals,

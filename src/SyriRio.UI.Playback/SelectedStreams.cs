@@ -48,15 +48,15 @@ namespace SyriRio.UI.Playback
         }
 
 
-        private static IObservable<PlaybackTimeline> CreateTimeline(IEnumerable<RecordedEvent> objectForTimelineCreation, IMediator mediator)
+        private static IObservable<PlaybackTimeline> CreateTimeline(IEnumerable<RecordedEvent> recordedEvents, IMediator mediator)
         {
             // No events gives an empty timeline without sending a request.
-            if (objectForTimelineCreation == null || objectForTimelineCreation.Any() == false) {
+            if (recordedEvents == null || recordedEvents.Any() == false) {
                 return Observable.Return(PlaybackTimeline.Empty);
             }
 
             // Runs on the task pool; a null reply from the mediator is turned into Empty.
-            return Observable.Start(() => mediator.Send(new CreateMasterTimeline(objectForTimelineCreation)) ?? PlaybackTimeline.Empty, RxApp.TaskpoolScheduler);
+            return Observable.Start(() => mediator.Send(new CreateMasterTimeline(recordedEvents)) ?? PlaybackTimeline.Empty, RxApp.TaskpoolScheduler);
         }
 
         private IObservable<PlaybackTimeline> CreateTimelineBySelectedStreams(IObservable<SelectedStreams> currentStreamSelection, IObservable<PlaybackMode> currentPlaybackMode, IObservable<PlaybackTimeline> currentTimeline)

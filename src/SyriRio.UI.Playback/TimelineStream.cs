@@ -201,10 +201,10 @@ namespace SyriRio.UI.Playback
 
             if (boxed.Count > 0 && boxed.Last().Range.Stop < totalRange.Stop)
             {
-                var offset = DateTimeRange.From(boxed.Last().Range.Stop, totalRange.Stop);
+                var range = DateTimeRange.From(boxed.Last().Range.Stop, totalRange.Stop);
                 // The trailing gap's offset is the total playable duration kept so far.
                 var duration = boxed.Where(interval => interval.IsPlayable).Select(interval => interval.Range.Duration).Sum();
-                boxed.Add(TimelineStreamInterval.CreateGap(offset, duration));
+                boxed.Add(TimelineStreamInterval.CreateGap(range, duration));
             }
 
             if (boxed.IsEmpty())
