@@ -1,231 +1,379 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reactive;
-using System.Reactive.Linq;
-using System.Reactive.Subjects;
-using System.Reactive.Threading.Tasks;
-using MediatR;
 using ReactiveUI;
 using SyriRio.Elx;
-using SyriRio.UI.Reactive;
+using SuccincT.Options;
 
 namespace SyriRio.UI.Playback
 {
-    /// <summary>
-    /// Produces the timeline for the current selection and playback mode, rebuilt whenever the
-    /// selection, the mode or the recorded events change.
-    /// </summary>
-    public class TimelineService
+
+
+    public static class StreamSelectionExtensions
     {
-        private readonly ISubject<PlaybackMode> _modeStream;
-        private readonly ISubject<SelectedStreams> _selectionStream;
-
-        public TimelineService(IMediator mediator, IPlaybackRecordedEventService recordedEventService)
+        /// <summary>
+        /// Checks each known slot type against its own Empty sentinel by value. Any other
+        /// IStreamSelection implementation is never treated as empty.
+        /// </summary>
+        public static bool IsEmpty(this IStreamSelection streamSelection)
         {
-            // BehaviorSubjects so new subscribers see the latest mode and selection at once;
-            // Single and Empty are the starting values.
-            _modeStream = new BehaviorSubject<PlaybackMode>(PlaybackMode.Single);
-            _selectionStream = new BehaviorSubject<SelectedStreams>(SelectedStreams.Empty);
-
-
-            // Switch drops a timeline still being built when newer events arrive, so only the
-            // latest event set produces a master timeline.
-            var master = recordedEventService.AllEvents.Select(events => CreateTimeline(events, mediator)).Switch();
-            CurrentSelectionTimeline = CreateTimelineBySelectedStreams(_selectionStream, _modeStream, master);
-            CurrentSelectionDateTimeRange = CurrentSelectionTimeline.Select(timeline => timeline.TotalRange).DistinctUntilChanged();
-        }
-
-
-        public void NotifyOfPlaybackMode(PlaybackMode mode)
-        {
-            _modeStream.OnNext(mode);
-        }
-
-        public void NotifyOfSelection(SelectedStreams selection)
-        {
-            _selectionStream.OnNext(selection);
-        }
-
-
-        private static IObservable<PlaybackTimeline> CreateTimeline(IEnumerable<RecordedEvent> recordedEvents, IMediator mediator)
-        {
-            // No events gives an empty timeline without sending a request.
-            if (recordedEvents == null || recordedEvents.Any() == false) {
-                return Observable.Return(PlaybackTimeline.Empty);
+            if (streamSelection is LeftVideoSelection) {
+                return streamSelection as LeftVideoSelection == LeftVideoSelection.Empty;
             }
 
-            // Runs on the task pool; a null reply from the mediator is turned into Empty.
-            return Observable.Start(() => mediator.Send(new CreateMasterTimeline(recordedEvents)) ?? PlaybackTimeline.Empty, RxApp.TaskpoolScheduler);
-        }
+            if (streamSelection is RightVideoSelection) {
+                return streamSelection as RightVideoSelection == RightVideoSelection.Empty;
+            }
 
-        private IObservable<PlaybackTimeline> CreateTimelineBySelectedStreams(IObservable<SelectedStreams> currentStreamSelection, IObservable<PlaybackMode> currentPlaybackMode, IObservable<PlaybackTimeline> currentTimeline)
-        {
-            var videoStreamTimeline = Observable.Create<PlaybackTimeline>(obs => {
-                // PairWithPrevious lets each emission tell whether the video selection changed
-                // since the last one.
-                return currentStreamSelection.PairWithPrevious()
-                    .Select(x => new { current = x.Item2, previous = x.Item1 })
-                    .CombineLatest(currentPlaybackMode, currentTimeline, (pair, mode, timeline) => new {pair, mode, timeline} )
-                    .ApplyBackgroundSchedulers()
-                    .Subscribe(x => {
-
-                    // On a video change an Empty timeline is sent first, so subscribers clear the
-                    // old streams before the new timeline arrives. A mode or events change with
-                    // the same videos skips this.
-                    if (x.pair.previous == null || x.pair.previous.HasSameVideoSelection(x.pair.current) == false) {
-                        this.Log().Debug("[CurrentSelectionTimeline] Clearing out old timeline (sending empty)...");
-                        obs.OnNext(PlaybackTimeline.Empty);
-                        this.Log().Trace("[CurrentSelectionTimeline] Old timeline cleared.");
-                    }
-
-                    // Stops here while the master timeline has no streams; subscribers keep the
-                    // Empty already sent, if any.
-                    if (x.timeline.Streams.IsEmpty()) {
-                        this.Log().Trace("[CurrentSelectionTimeline] Empty timeline so returning.");
-                        return;
-                    }
-
-                    var current = x.pair.current;
-                    if (current.GetSelectedVideoStreams().IsEmpty()) {
-                        this.Log().Trace("[CurrentSelectionTimeline] No matching stream timeline for selection so returning.");
-                        return;
-                    }
-
-                    //Now that I have a timeline that houses all sorts of things, I need to create a new timeline
-                    //..that is specific to MY selection that I've made. 
-
-                    var videoIdList = current.GetSelectedVideoStreams().Select(stream => stream.StreamId);
-                    // Range where the selected video streams can play; every selected stream,
-                    // audio included, is clipped to it below.
-                    var videoRange = x.timeline.CreateFilteredBy(videoIdList).GetPlayableRange();
-
-                    var timelineStreams =
-                        current.GetSelectedStreams().Select(selection => {
-                            // The format comes from the URI path extension; a missing URI gives an
-                            // empty path.
-                            var extension = VideoFormat.MatchByExtension(selection.StreamUri.ValueOrDefault(uri => uri.AbsolutePath, String.Empty));
-
-                            // Search for this particular selection
-                            var stream = x.timeline.Streams.FirstOrDefault(s => s.StreamId == selection.StreamId);
-                            if (stream == null) {
-                                // A selection with no recorded stream still takes part, with no
-                                // intervals.
-                                return TimelineStream.Empty(selection.StreamId);
-                            }
-
-                            // Add sync gaps (as necessary)
-                            if (extension.ShouldIncludeGapsInVideoOffset()) {
-                                this.Log().Debug("[CurrentSelectionTimeline] Adding gaps to video offsets");
-                                // Gaps must be added to offsets before BoxTo so the clipping works
-                                // on the shifted offsets.
-                                stream = stream.AddGapToVideoOffset();
-                            }
-
-                            // Make sure each video stream perfectly aligns to the greatest common range of video
-                            // NOTE: no longer filtering for only video selections here
-                            // This effectively makes all streams adhere to the same range as our video (time coherent)
-                            stream = stream.BoxTo(videoRange);
-
-                            // Add padding around gaps (so that we can interact with them on the timeline)
-                            if (extension.ShouldAddPaddingAroundGaps()) {
-                                // One second on each side of a gap, e.g. a gap from 10:00:05 to
-                                // 10:00:08 becomes 10:00:04 to 10:00:09.
-                                var padding = TimeSpan.FromSeconds(1);
-                                this.Log().Debug($"[{nameof(CurrentSelectionTimeline)}] Adding {padding.TotalMilliseconds} ms padding around gaps");
-                                stream = stream.AddPaddingAroundGaps(padding);
-                            }
-
-                            return stream;
-                        }).ToList();
-
-
-                    this.Log().Debug("[CurrentSelectionTimeline] Built new timeline based on the selection.");
-
-                    //Now depending on our mode, we will want to CollapseBounds
-                    if (x.mode == PlaybackMode.Single) {
-                        this.Log().Debug("[CurrentSelectionTimeline] Creating collapsed timeline because we are in Single mode");
-                        // Single mode collapses the bounds with a one-second value; sync modes
-                        // keep the full uncollapsed range.
-                        var updatedTimeline = PlaybackTimeline.From(timelineStreams).CreateCollapsed(TimeSpan.FromSeconds(1));
-                        obs.OnNext(updatedTimeline);
-                    }
-                    else {
-                        this.Log().Debug("[CurrentSelectionTimeline] Creating the full timeline because we are in a Sync mode");
-                        var updatedTimeline = PlaybackTimeline.From(timelineStreams);
-                        obs.OnNext(updatedTimeline);
-                    }
-
-
-
-                }, obs.OnError, obs.OnCompleted);
-
-               
-            }).StartWith(PlaybackTimeline.Empty).Replay(1);
-
-            return videoStreamTimeline.RefCount();
-        }
-
-        //Now when we change selection, we take that into account, then this provides an updated timeline...
-        public IObservable<PlaybackTimeline> CurrentSelectionTimeline { get; }
-        /// <summary>
-        /// Only emits when the total range actually changes.
-        /// </summary>
-        public IObservable<DateTimeRange> CurrentSelectionDateTimeRange { get; }
-    }
-
-
-
-    //This is basically just a Video Stream where we've omitted irrelevant items
-    public class TimelineStream : ValueObject<TimelineStream>
-    {
-        /// <summary>
-        /// Stream with no intervals; its TotalRange is whatever GetOuterBounds returns for an empty
-        /// sequence.
-        /// </summary>
-        public static TimelineStream Empty(CameraStreamId streamId)
-        {
-            return new TimelineStream(streamId, Enumerable.Empty<TimelineStreamInterval>());
-        }
-
-        public static TimelineStream From(CameraStreamId streamId, IEnumerable<TimelineStreamInterval> intervals)
-        {
-            // A null interval list is treated as empty.
-            return new TimelineStream(streamId, intervals ?? Enumerable.Empty<TimelineStreamInterval>());
-        }
-
-
-        private TimelineStream(CameraStreamId streamId, IEnumerable<TimelineStreamInterval> intervals)
-        {
-            StreamId = streamId;
-            // Intervals are stored sorted by start, so EqualsCore can compare them pairwise in
-            // order.
-            Intervals = intervals.OrderBy(x => x.Range.Start).ToList();
-            TotalRange = intervals.Select(x => x.Range).GetOuterBounds();
-        }
-
-        protected override bool EqualsCore(TimelineStream other)
-        {
-            // Counts and total ranges are checked first so the pairwise Zip only runs on lists of
-            // equal length.
-            if (StreamId == other.StreamId && TotalRange == other.TotalRange && Intervals.Count == other.Intervals.Count) {
-                return Intervals.Zip(other.Intervals, (first, second) => new {first, second})
-                    .All(x => x.first == x.second);
+            if (streamSelection is AudioStreamSelection) {
+                return streamSelection as AudioStreamSelection == AudioStreamSelection.Empty;
             }
 
             return false;
         }
+    }
+
+    /// <summary>
+    /// Value object for the left video slot. Equality and hash use only StreamId, so two selections
+    /// of the same stream with different URIs or subtitles compare equal.
+    /// </summary>
+    public class LeftVideoSelection : ValueObject<LeftVideoSelection>, IVideoStreamSelection
+    {
+        /// <summary>
+        /// Shared sentinel for "nothing selected"; IsEmpty and ToString compare against this
+        /// instance by value.
+        /// </summary>
+        public static readonly LeftVideoSelection Empty = new LeftVideoSelection(CameraStreamId.Empty, 
+            Option<Uri>.None(), Option<Uri>.None(), HasSyncData.No, false);
+
+        private LeftVideoSelection(CameraStreamId streamId, Option<Uri> streamUri, Option<Uri> subtitlesUri, 
+            HasSyncData hasSyncData, bool hasSubtitles)
+        {
+            StreamId = streamId;
+            StreamUri = streamUri;
+            SubtitlesUri = subtitlesUri;
+            HasSyncData = hasSyncData;
+            HasSubtitles = hasSubtitles;
+        }
+
+        /// <summary>
+        /// A null stream maps to Empty rather than throwing, so callers can pass a lookup result
+        /// straight in.
+        /// </summary>
+        public static LeftVideoSelection From(CameraStream stream)
+        {
+            if (stream != null) {
+                return new LeftVideoSelection(stream.StreamId, stream.VideoUri, stream.SubtitlesPath, 
+                    stream.HasSyncData, stream.HasSubtitles);
+            }
+
+            return Empty;
+        }
+
+        /// <summary>
+        /// Converts a selection from either slot into a left selection, keeping all fields. An
+        /// empty source always yields this class's own Empty, not a copy of the other slot's
+        /// sentinel.
+        /// </summary>
+        public static LeftVideoSelection From(IVideoStreamSelection streamSelection)
+        {
+            if (streamSelection.IsEmpty()) {
+                return Empty;
+            }
+
+            return new LeftVideoSelection(streamSelection.StreamId, streamSelection.StreamUri,
+                streamSelection.SubtitlesUri, streamSelection.HasSyncData, streamSelection.HasSubtitles);
+        }
+
+        public override string ToString()
+        {
+            return this == Empty ? "None" : String.Format("{0}", StreamId);
+        }
+
+        protected override bool EqualsCore(LeftVideoSelection other)
+        {
+            return StreamId == other.StreamId;
+        }
 
         protected override int GetHashCodeCore()
         {
-            // Uses the interval count, not the list's reference hash, so equal streams from separate
-            // lists hash the same.
-            return StreamId.GetHashCode() ^ TotalRange.GetHashCode() ^ Intervals.Count ^ 349;
+            // Combines with a constant so the hash differs from the raw StreamId hash; equal
+            // StreamIds still hash alike, matching EqualsCore.
+            return StreamId.GetHashCode() ^ 397;
         }
 
 
+
         public CameraStreamId StreamId { get; }
-        public DateTimeRange TotalRange { get; }
-        public IReadOnlyCollection<TimelineStreamInterval> Intervals { get; }
+        public Option<Uri> StreamUri { get;  }
+        public Option<Uri> SubtitlesUri { get; }
+        public HasSyncData HasSyncData { get; }
+        public bool HasSubtitles { get; }
+    }
+
+
+
+    /// <summary>
+    /// Mirror of LeftVideoSelection for the right slot, with the same StreamId-only equality.
+    /// </summary>
+    public class RightVideoSelection : ValueObject<RightVideoSelection>, IVideoStreamSelection
+    {
+        public static readonly RightVideoSelection Empty = new RightVideoSelection(CameraStreamId.Empty, 
+            Option<Uri>.None(), Option<Uri>.None(), HasSyncData.No, false);
+
+        private RightVideoSelection(CameraStreamId streamId, Option<Uri> streamUri, Option<Uri> subtitlesUri, 
+            HasSyncData hasSyncData, bool hasSubtitles)
+        {
+            StreamId = streamId;
+            StreamUri = streamUri;
+            SubtitlesUri = subtitlesUri;
+            HasSyncData = hasSyncData;
+            HasSubtitles = hasSubtitles;
+        }
+
+        public static RightVideoSelection From(CameraStream stream)
+        {
+            if (stream != null) {
+                return new RightVideoSelection(stream.StreamId, stream.VideoUri, stream.SubtitlesPath, 
+                    stream.HasSyncData, stream.HasSubtitles);
+            }
+
+            return Empty;
+        }
+
+        public static RightVideoSelection From(IVideoStreamSelection streamSelection)
+        {
+            if (streamSelection.IsEmpty()) {
+                return Empty;
+            }
+
+            return new RightVideoSelection(streamSelection.StreamId, streamSelection.StreamUri,
+                streamSelection.SubtitlesUri, streamSelection.HasSyncData, streamSelection.HasSubtitles);
+        }
+
+        public override string ToString()
+        {
+            return this == Empty ? "None" : String.Format("{0}", StreamId);
+        }
+
+        protected override bool EqualsCore(RightVideoSelection other)
+        {
+            return StreamId == other.StreamId;
+        }
+
+        protected override int GetHashCodeCore()
+        {
+            return StreamId.GetHashCode() ^ 397;
+        }
+
+        public CameraStreamId StreamId { get; }
+        public Option<Uri> StreamUri { get;  }
+        /// <summary>
+        /// Unlike the left slot, this property has a setter, so a right selection can change after
+        /// construction without affecting equality.
+        /// </summary>
+        public Option<Uri> SubtitlesUri { get; set; }
+        public HasSyncData HasSyncData { get; }
+        public bool HasSubtitles { get; }
+    }
+
+
+
+    /// <summary>
+    /// Audio selection. Equality needs both StreamId and AudioChannel, so the same stream on
+    /// another channel counts as a different selection.
+    /// </summary>
+    public class AudioStreamSelection : ValueObject<AudioStreamSelection>, IStreamSelection
+    {
+        /// <summary>
+        /// The empty audio sentinel uses Stereo; an empty id with another channel is not equal to
+        /// Empty and IsEmpty returns false for it.
+        /// </summary>
+        public static readonly AudioStreamSelection Empty = new AudioStreamSelection(MediaAudioChannel.Stereo, 
+            CameraStreamId.Empty, Option<Uri>.None(), HasSyncData.No);
+
+        private AudioStreamSelection(MediaAudioChannel audioChannel, CameraStreamId streamId, Option<Uri> streamUri, HasSyncData hasSyncData)
+        {
+            AudioChannel = audioChannel;
+            StreamId = streamId;
+            StreamUri = streamUri;
+            HasSyncData = hasSyncData;
+        }
+
+        public static AudioStreamSelection From(MediaAudioChannel audioChannel, CameraStream stream)
+        {
+            if (stream != null) {
+                return new AudioStreamSelection(audioChannel, stream.StreamId, stream.VideoUri, stream.HasSyncData);
+            }
+
+            return Empty;
+        }
+
+        public override string ToString()
+        {
+            return this == Empty ? "None" : String.Format("{0}", StreamId);
+        }
+
+        protected override bool EqualsCore(AudioStreamSelection other)
+        {
+            return StreamId == other.StreamId && AudioChannel == other.AudioChannel;
+        }
+
+        protected override int GetHashCodeCore()
+        {
+            return StreamId.GetHashCode() ^ AudioChannel.GetHashCode() ^ 397;
+        }
+        
+        public MediaAudioChannel AudioChannel { get; }
+        public CameraStreamId StreamId { get; }
+        public Option<Uri> StreamUri { get; }
+        public HasSyncData HasSyncData { get; }
+    }
+
+
+
+    /// <summary>
+    /// Immutable trio of left video, right video and audio. Two instances are equal only when all
+    /// three slots are equal.
+    /// </summary>
+    public class SelectedStreams : ValueObject<SelectedStreams>
+    {
+        public static readonly SelectedStreams Empty = new SelectedStreams(
+            LeftVideoSelection.Empty, RightVideoSelection.Empty, AudioStreamSelection.Empty);
+
+
+        public SelectedStreams(LeftVideoSelection leftVideo, RightVideoSelection rightVideo,
+            AudioStreamSelection audio)
+        {
+            LeftVideo = leftVideo;
+            RightVideo = rightVideo;
+            Audio = audio;
+        }
+
+
+        /// <summary>
+        /// True also when audio and a video slot are both empty, since their ids are both
+        /// CameraStreamId.Empty.
+        /// </summary>
+        public bool DoesAudioMatchLeftOrRight()
+        {
+            return (Audio.StreamId == LeftVideo.StreamId || Audio.StreamId == RightVideo.StreamId);
+        }
+
+        public override string ToString()
+        {
+            return (this == Empty) ? "Empty" : String.Format("Left: {0}  Right: {1}  Audio: {2}", LeftVideo, 
+                RightVideo, Audio); 
+        }
+
+        protected override bool EqualsCore(SelectedStreams other)
+        {
+            return LeftVideo == other.LeftVideo 
+                && RightVideo == other.RightVideo 
+                && Audio == other.Audio;
+        }
+
+        protected override int GetHashCodeCore()
+        {
+            return LeftVideo.GetHashCode() ^ RightVideo.GetHashCode() ^ Audio.GetHashCode() ^ 397;
+        }
+        public LeftVideoSelection LeftVideo { get;  }
+        public RightVideoSelection RightVideo { get;  }
+        public AudioStreamSelection Audio { get;}
+
+        /// <summary>
+        /// Yields only the non-empty slots in left, right, audio order; with nothing selected the
+        /// sequence is empty.
+        /// </summary>
+        public IEnumerable<IStreamSelection> GetSelectedStreams()
+        {
+            return new IStreamSelection[] {LeftVideo, RightVideo, Audio}.Where(x => !x.IsEmpty());
+        }
+
+        /// <summary>
+        /// Video-only variant. TimelineService relies on this being empty to skip building a
+        /// timeline.
+        /// </summary>
+        public IEnumerable<IStreamSelection> GetSelectedVideoStreams()
+        {
+            return new IStreamSelection[] { LeftVideo, RightVideo }.Where(x => !x.IsEmpty());
+        }
+
+        /// <summary>
+        /// Compares only video stream ids, ignoring audio and the URIs, so switching audio alone
+        /// does not count as a video change.
+        /// </summary>
+        public bool HasSameVideoSelection(SelectedStreams other)
+        {
+            //We're pairsing up LeftVideo with RightVideo...so if they have the same left and right ids, they're the same!
+            if (LeftVideo.StreamId == other.LeftVideo.StreamId && RightVideo.StreamId == other.RightVideo.StreamId) {
+                return true;
+            }
+            return false;
+        }
+    }
+
+
+
+    /// <summary>
+    /// Immutable snapshot of the player; changes are made by building a new instance.
+    /// </summary>
+    public class PlaybackState
+    {
+        public static readonly PlaybackState Empty = new PlaybackState(SelectedStreams.Empty,PlaybackMode.Single, 
+            MediaPlaybackState.Paused, TimeSpan.Zero, StreamSubtitles.Hidden, 0, PlaybackSpeed.Default,
+            DateTimeRange.Empty, ViewPortDebugInfo.Hidden);
+
+
+        public PlaybackState(SelectedStreams selectedStreams, 
+           PlaybackMode playbackMode, MediaPlaybackState mediaPlaybackState, 
+           TimeSpan time,  StreamSubtitles subtitles, int volume, PlaybackSpeed speed,
+            DateTimeRange dateTimeRange, ViewPortDebugInfo debugInfo)
+        {
+            SelectedStreams = selectedStreams;
+            PlaybackMode = playbackMode;
+            MediaPlaybackState = mediaPlaybackState;
+            Time = time;
+            Subtitles = subtitles;
+            Volume = volume;
+            Speed = speed;
+            DateTimeRange = dateTimeRange;
+            DebugInfo = debugInfo;
+        }
+
+
+        public override string ToString()
+        {
+            // Includes the hash code so log lines can tell separate instances apart; this class
+            // does not override it.
+            return $" [{GetHashCode()}] [{SelectedStreams}] [{PlaybackMode}] [{MediaPlaybackState}] [{Time}] [{DateTimeRange}] [{Volume}] [{Speed}] [{DebugInfo}]";
+        }
+
+
+
+        //Selected Streams
+        public SelectedStreams SelectedStreams { get; }
+    
+        //Mode
+        public PlaybackMode PlaybackMode { get; }
+
+        //Media
+        public MediaPlaybackState MediaPlaybackState { get; }
+
+        //Current time
+        public TimeSpan Time { get; }
+
+        //Subtitles
+        public StreamSubtitles Subtitles { get; }
+
+        //Volume
+        public int Volume { get; }
+
+        public PlaybackSpeed Speed { get; }
+
+        public DateTimeRange DateTimeRange { get; }
+
+        public ViewPortDebugInfo DebugInfo { get; }
+
     }
 }
