@@ -8,8 +8,6 @@ using SyriRio.Elx;
 using SyriRio.ExportPlayer.Models;
 using SyriRio.UI.Playback;
 using System.Text.RegularExpressions;
-using System.Collections.Generic;
-using System.Linq;
 
 namespace SyriRio.ExportPlayer.Playback
 {
