@@ -176,7 +176,7 @@ namespace SyriRio.ExportPlayer
         {
             // The filename from another instance is passed on to the view model's service as a
             // path.
-            this.ViewModel.ExportPlayerRecordedEventService.NotifyOfPath((PathString)filename);
+            this.ViewModel.ExportPlayerRecordedEventService.NotifyOfPath(filename);
         }
 
         //Show a file browser and return the folder of the .wgplayer file the user selected
@@ -210,7 +210,7 @@ namespace SyriRio.ExportPlayer
 
             this.Log().Info($"Chose file {dlg.FileName} in the file browser.");
 
-            return (string)fileDirectory;
+            return fileDirectory;
         }
 
         //Show a folder browser and return the path the user selected
@@ -242,7 +242,7 @@ namespace SyriRio.ExportPlayer
 
             this.Log().Info($"Chose folder {dlg.SelectedPath} in the folder browser.");
 
-            return (string)directory;
+            return directory;
         }
 
         private string GetInitialDirectory()

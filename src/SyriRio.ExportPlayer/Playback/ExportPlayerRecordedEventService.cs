@@ -78,7 +78,7 @@ public class ExportPlayerRecordedEventService : IPlaybackRecordedEventService
                 return;
             }
 
-            var events = _mediator.Send(new RetrieveRecordedEventsRequest((string) rootPath)).ToList();
+            var events = _mediator.Send(new RetrieveRecordedEventsRequest(rootPath)).ToList();
 
             // The first event, or null when the export holds none, becomes the selection before
             // the full list is published.
