@@ -27,10 +27,10 @@ namespace SyriRio.ExportPlayer.Playback
             {
                 // The query is lazy, so files are read, grouped and sent to the mediator only when
                 // the result is enumerated, and again on each enumeration.
-                var recordingEvents =
+                var recordedEvents =
                     (
                         from filePath in GetXmlFiles(msg.FolderPath, fileSystem)
-                        let deserializedEvent = DeserializeRecordedEvent(fileSystem, serializer, filePath)
+                        let deserializedEvent = DeserializeRecordingEvent(fileSystem, serializer, filePath)
                         where deserializedEvent != null
                         select new
                         {
@@ -64,7 +64,7 @@ namespace SyriRio.ExportPlayer.Playback
                         return mediator.Send(retrieveRecordedEventRequest);
                     });
                     
-                return recordingEvents;
+                return recordedEvents;
             };
         }
 
@@ -192,7 +192,7 @@ namespace SyriRio.ExportPlayer.Playback
             return paths;
         }
 
-        private static RecordingEvent DeserializeRecordedEvent(IFileSystem fileSystem,
+        private static RecordingEvent DeserializeRecordingEvent(IFileSystem fileSystem,
             IXmlSerializer serializer,
             string filePath)
         {
