@@ -107,10 +107,9 @@ namespace SyriRio.ExportPlayer.Playback
         /// </summary>
         private static IEnumerable<EventStreamCombo> GetAllStreams(IEnumerable<RecordedEvent> recordedEvents)
         {
-            var streams = recordedEvents.SelectMany(@event => @event.Cameras,
+            return recordedEvents.SelectMany(@event => @event.Cameras,
                     (@event, camera) => new EventStreamCombo(@event, camera))
                 .ToList();
-            return streams;
         }
 
         private class EventStreamCombo

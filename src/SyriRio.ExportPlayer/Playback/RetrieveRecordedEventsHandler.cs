@@ -115,14 +115,13 @@ namespace SyriRio.ExportPlayer.Playback
                 return null;
             }
 
-            var streamInfo = new StreamInfo(
+            return new StreamInfo(
                 stream.Number, 
                 folder.FullName, 
                 streamMoniker, 
                 GetThumbnailFilePath(fileSystem, folder, stream, streamMoniker), 
                 stream.AudioLeft, 
                 stream.AudioRight);
-            return streamInfo;
         }
         
         /// <summary>
@@ -135,12 +134,10 @@ namespace SyriRio.ExportPlayer.Playback
         {
             string thumbnailFilePath = null;
 
-            string thumbnailFolder = null;
             // The Thumbnails folder is looked for inside the stream folder, not the event folder.
-            string thumbnailFolderFilePath = fileSystem.Path.Combine(folder.FullName, ThumbnailFolderName);
-            if (fileSystem.Directory.Exists(thumbnailFolderFilePath))
+            string thumbnailFolder = fileSystem.Path.Combine(folder.FullName, ThumbnailFolderName);
+            if (fileSystem.Directory.Exists(thumbnailFolder))
             {
-                thumbnailFolder = thumbnailFolderFilePath;
                 // EnumerateFiles gives no ordering guarantee, so "first" is whichever file the
                 // file system lists first.
                 thumbnailFilePath = fileSystem.Directory.EnumerateFiles(
