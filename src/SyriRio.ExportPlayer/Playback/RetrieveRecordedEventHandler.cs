@@ -263,11 +263,11 @@ namespace SyriRio.ExportPlayer.Playback
         private static Option<Uri> GetAuditLogUri(
             IDirectoryInfo rootDirectoryInfo,
             IFileSystem fileSystem,
-            string auditLogFileExtension)
+            string auditLogFileFilter)
         {
             // The search covers every subdirectory under the event folder, and the first match in
             // enumeration order wins. No match gives None.
-            return fileSystem.Directory.EnumerateFiles(rootDirectoryInfo.FullName, auditLogFileExtension, SearchOption.AllDirectories)
+            return fileSystem.Directory.EnumerateFiles(rootDirectoryInfo.FullName, auditLogFileFilter, SearchOption.AllDirectories)
                 .Select(x => new Uri(x, UriKind.Absolute))
                 .FirstOrNone();
         }
