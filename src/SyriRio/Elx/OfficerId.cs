@@ -110,9 +110,9 @@ namespace SyriRio.Elx
         /// <summary>
         /// Only the officer number survives, so equal ints don't mean equal ids.
         /// </summary>
-        public static implicit operator int(OfficerId streamNumber)
+        public static implicit operator int(OfficerId officerId)
         {
-            return streamNumber._officerId;
+            return officerId._officerId;
         }
 
         /// <summary>
