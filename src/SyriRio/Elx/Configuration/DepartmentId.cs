@@ -19,9 +19,9 @@ namespace SyriRio.Elx.Configuration
 			return value == null ? Empty : new DepartmentId(value);
 		}
 
-		public static implicit operator string(DepartmentId deviceId)
+		public static implicit operator string(DepartmentId departmentId)
 		{
-			return deviceId == null ? Empty.Value : deviceId.Value;
+			return departmentId == null ? Empty.Value : departmentId.Value;
 		}
 
 		/// <summary>
