@@ -21,7 +21,7 @@ namespace SyriRio.Elx
 
         public override int GetHashCode() {
             unchecked {
-                return (((StringEquivalent<Reid>)Reid != null ? Reid.GetHashCode() : 0) * 397) ^ (DeviceId != null ? DeviceId.GetHashCode() : 0);
+                return ((Reid != null ? Reid.GetHashCode() : 0) * 397) ^ (DeviceId != null ? DeviceId.GetHashCode() : 0);
             }
         }
 
