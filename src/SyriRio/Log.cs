@@ -49,11 +49,11 @@ namespace SyriRio
 
 			// Creates a fresh instance on every call, so the type needs a public parameterless
 			// constructor. Caching per name happens in LogExtensions.
-			var type = Activator.CreateInstance(_logType) as ILog;
-			if(type != null) 
-				type.InitializeFor(objectName);
+			var log = Activator.CreateInstance(_logType) as ILog;
+			if(log != null) 
+				log.InitializeFor(objectName);
 
-			return type;
+			return log;
 		}
 	}
 
