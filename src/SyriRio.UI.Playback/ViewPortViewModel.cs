@@ -259,7 +259,7 @@ namespace SyriRio.UI.Playback
       var currentState         = await vlcPlayer.StateChangedStream.FirstAsync();
       // This is true while the player is in any state other than None, Stopped or Stopping. So
       // StopAsync is only sent to a player that is still active.
-      var videoPlayerIsActive  = currentState.IsNoneOf( ObservableVideoPlayerMediaState.None, ObservableVideoPlayerMediaState.Stopped, ObservableVideoPlayerMediaState.Stopping );
+      var videoPlayerIsActive = currentState.IsNoneOf( ObservableVideoPlayerMediaState.None, ObservableVideoPlayerMediaState.Stopped, ObservableVideoPlayerMediaState.Stopping );
       var videoPlayerStateIsStopped = playbackState.MediaPlaybackState == MediaPlaybackState.Stopped;
       // An empty stream selection counts as a stop request, whatever the requested playback mode
       // is.
